@@ -1,0 +1,4 @@
+public class AppConfig {
+	public static bool verboseErrors = true;
+	public static bool showDebugErrorPopup = true;
+}
