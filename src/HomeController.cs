@@ -599,7 +599,7 @@ public class HomeController : MonoBehaviour
 		                          {
 			// Ember blessings load the minigame straight away; every other blessing waits for a
 			// rewarded video first.
-			if (MinigameController.model.blessingType == MiniGameBlessingType.EMBER)
+			if (MinigameController.model.blessingType == BlessingType.EMBER)
 			{
 				UnityEngine.SceneManagement.SceneManager.LoadScene("MinigameScene");
 			}

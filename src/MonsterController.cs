@@ -307,7 +307,7 @@ public class MonsterController : MonoBehaviour
 	    {
 		    movementBehavior._Update();
 		    // Movement runs before the minigame starts, but attacks wait until it has started.
-		    if(DisposableSingleton<LogicReferences>.instance.minigameController.state != MinigameState.NotStarted){
+		    if(DisposableSingleton<LogicReferences>.instance.minigameController.state != MinigameController.State.Intro){
                     currentAttackBehavior._Update();
 		    }
 		    if (currentAttackBehavior.HasFinished())
@@ -437,7 +437,7 @@ public class MonsterController : MonoBehaviour
 		// sounds stop
 		DisposableSingleton<LogicReferences>.instance.audioManager.StopLoop(AudioManager.AudioID.AMB_seaStorm);
 		DisposableSingleton<LogicReferences>.instance.audioManager.StopLoop(AudioManager.AudioID.AMB_seaShip);
-		DisposableSingleton<LogicReferences>.instance.musicController.FadeOut(0.3f);
+		DisposableSingleton<LogicReferences>.instance.musicController.FadeOut(0.3f, null);
 		headAnimator.SetTrigger("Die");
 		// Int32.MaxValue is passed as the shake's first argument, which keeps the shake going for
 		// as long as that controller allows.

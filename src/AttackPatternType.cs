@@ -1,0 +1,7 @@
+public enum AttackPatternType
+{
+    Regular,
+    Simultaneous,
+    Succession,
+    Figure
+}

@@ -1,0 +1,10 @@
+/// <summary>
+/// Balances are saved under the lowercased name.
+/// </summary>
+public enum CurrencyType
+{
+    NULL,
+    Gold,
+    Pearls,
+    Embers
+}

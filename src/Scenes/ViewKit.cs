@@ -1,0 +1,86 @@
+using System;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+/// <summary>
+/// Small helpers the code-built views use in place of the editor's scene files.
+/// </summary>
+public static class ViewKit
+{
+	public static GameObject Node(string name, Transform parent = null, float x = 0, float y = 0)
+	{
+		GameObject go = new GameObject(name);
+		if (parent != null) go.transform.SetParent(parent, false);
+		go.transform.localPosition = new Vector3(x, y, 0);
+		return go;
+	}
+
+	public static T Add<T>(string name, Transform parent = null, float x = 0, float y = 0) where T : Component
+	{
+		return Node(name, parent, x, y).AddComponent<T>();
+	}
+
+	public static Image Image(string name, Transform parent)
+	{
+		Image image = Add<Image>(name, parent);
+		image.gameObject.AddComponent<RectTransform>();
+		return image;
+	}
+
+	public static Text Text(string name, Transform parent, string text = "")
+	{
+		Text label = Add<Text>(name, parent);
+		label.gameObject.AddComponent<RectTransform>();
+		label.text = text;
+		return label;
+	}
+
+	public static Button Button(string name, Transform parent, UnityAction onClick = null)
+	{
+		Image image = Image(name, parent);
+		Button button = image.gameObject.AddComponent<Button>();
+		button.targetGraphic = image;
+		if (onClick != null) button.onClick.AddListener(onClick);
+		return button;
+	}
+
+	public static Toggle Toggle(string name, Transform parent, bool isOn, UnityAction<bool> onValueChanged = null)
+	{
+		Toggle toggle = Image(name, parent).gameObject.AddComponent<Toggle>();
+		toggle.isOn = isOn;
+		if (onValueChanged != null) toggle.onValueChanged.AddListener(onValueChanged);
+		return toggle;
+	}
+
+	public static EventSystem EventSystem(Transform parent = null)
+	{
+		return Add<EventSystem>("EventSystem", parent);
+	}
+
+	public static AnimationClip Clip(string name, float length, params object[] timesAndFunctions)
+	{
+		AnimationClip clip = new AnimationClip();
+		clip.name = name;
+		clip.length = length;
+		AnimationEvent[] events = new AnimationEvent[timesAndFunctions.Length / 2];
+		for (int i = 0; i < events.Length; i++)
+		{
+			events[i] = new AnimationEvent();
+			events[i].time = Convert.ToSingle(timesAndFunctions[i * 2]);
+			events[i].functionName = (string)timesAndFunctions[i * 2 + 1];
+		}
+		clip.events = events;
+		return clip;
+	}
+
+	public static Animator Animator(GameObject go, params AnimationClip[] clips)
+	{
+		Animator animator = go.AddComponent<Animator>();
+		RuntimeAnimatorController controller = new RuntimeAnimatorController();
+		controller.animationClips = clips;
+		animator.runtimeAnimatorController = controller;
+		return animator;
+	}
+}

@@ -1,0 +1,543 @@
+// Stand-in for the Unity engine (part 2: object model - Object, GameObject, Component, Behaviour,
+// MonoBehaviour, ScriptableObject, Transform, RectTransform, coroutine types, attributes, Instantiate
+// cloning), used because no engine runs here.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+
+namespace UnityEngine
+{
+	public class Object
+	{
+		static int nextId;
+		[NonSerialized] internal int id = ++nextId;
+		[NonSerialized] internal bool destroyed;
+		[NonSerialized] internal string m_Name = "";
+
+		public virtual string name { get { return m_Name; } set { m_Name = value; } }
+		public int GetInstanceID() { return id; }
+		public override int GetHashCode() { return id; }
+		public override bool Equals(object other)
+		{
+			if (other is Object o) return this == o;
+			return other == null && destroyed;
+		}
+		public override string ToString() { return name + " (" + GetType().Name + ")"; }
+
+		static bool IsNull(Object o) { return ReferenceEquals(o, null) || o.destroyed; }
+		public static bool operator ==(Object a, Object b)
+		{
+			bool an = IsNull(a), bn = IsNull(b);
+			if (an || bn) return an && bn;
+			return ReferenceEquals(a, b);
+		}
+		public static bool operator !=(Object a, Object b) { return !(a == b); }
+		public static implicit operator bool(Object o) { return !IsNull(o); }
+
+		public static T Instantiate<T>(T original) where T : Object { return (T)Cloner.Clone(original, null, false, default, default, false); }
+		public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Cloner.Clone(original, parent, false, default, default, false); }
+		public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object { return (T)Cloner.Clone(original, parent, worldPositionStays, default, default, false); }
+		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Cloner.Clone(original, null, false, position, rotation, true); }
+		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object { return (T)Cloner.Clone(original, parent, false, position, rotation, true); }
+		public static Object Instantiate(Object original) { return Cloner.Clone(original, null, false, default, default, false); }
+
+		public static void Destroy(Object obj) { Engine.QueueDestroy(obj, 0f); }
+		public static void Destroy(Object obj, float t) { Engine.QueueDestroy(obj, t); }
+		public static void DestroyImmediate(Object obj) { Engine.DestroyNow(obj); }
+		public static void DontDestroyOnLoad(Object target) { Engine.KeepOnLoad(target); }
+
+		public static T FindObjectOfType<T>() where T : Object
+		{
+			foreach (Component c in Engine.LiveComponents()) if (c is T t && c.gameObject.activeInHierarchy) return t;
+			return null;
+		}
+	}
+
+	public sealed class GameObject : Object
+	{
+		[NonSerialized] internal List<Component> comps = new List<Component>();
+		[NonSerialized] internal SceneData m_Scene;
+		[NonSerialized] internal bool m_Active = true;
+		public int layer;
+		public string tag = "Untagged";
+
+		public GameObject() : this("New Game Object") { }
+		public GameObject(string name, params Type[] components)
+		{
+			m_Name = name;
+			comps.Add(new Transform { go = this });
+			Engine.Register(this);
+			foreach (Type t in components) AddComponent(t);
+		}
+
+		public Transform transform { get { return (Transform)comps[0]; } }
+		public GameObject gameObject { get { return this; } }
+		public bool activeSelf { get { return m_Active; } }
+		public bool activeInHierarchy
+		{
+			get
+			{
+				if (!m_Active) return false;
+				Transform p = transform.parent;
+				return p == null || p.gameObject.activeInHierarchy;
+			}
+		}
+		public UnityEngine.SceneManagement.Scene scene { get { return new UnityEngine.SceneManagement.Scene(m_Scene); } }
+
+		public void SetActive(bool value)
+		{
+			if (m_Active == value) return;
+			m_Active = value;
+			Engine.Refresh(this);
+		}
+		public bool CompareTag(string t) { return tag == t; }
+
+		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
+		public Component AddComponent(Type type)
+		{
+			if (typeof(Transform).IsAssignableFrom(type) && transform.GetType() == type) return transform;
+			Component c = (Component)Activator.CreateInstance(type, true);
+			c.go = this;
+			if (c is Transform t)
+			{
+				Transform old = transform;
+				t.CopyFrom(old);
+				comps[0] = t;
+				old.destroyed = true;
+				return t;
+			}
+			comps.Add(c);
+			Engine.RegisterComponent(c);
+			Engine.RefreshComponent(c);
+			return c;
+		}
+
+		public T GetComponent<T>() { foreach (Component c in comps) if (c is T t) return t; return default; }
+		public Component GetComponent(Type type) { foreach (Component c in comps) if (type.IsInstanceOfType(c)) return c; return null; }
+		public bool TryGetComponent<T>(out T component) { component = GetComponent<T>(); return component != null; }
+		public T[] GetComponents<T>() { List<T> l = new List<T>(); foreach (Component c in comps) if (c is T t) l.Add(t); return l.ToArray(); }
+		public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
+		public T GetComponentInChildren<T>(bool includeInactive)
+		{
+			List<T> l = new List<T>();
+			Collect(this, includeInactive, l, true);
+			return l.Count > 0 ? l[0] : default;
+		}
+		public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
+		public T[] GetComponentsInChildren<T>(bool includeInactive)
+		{
+			List<T> l = new List<T>();
+			Collect(this, includeInactive, l, false);
+			return l.ToArray();
+		}
+		public void GetComponentsInChildren<T>(bool includeInactive, List<T> result) { result.Clear(); Collect(this, includeInactive, result, false); }
+		public T GetComponentInParent<T>()
+		{
+			for (Transform t = transform; t != null; t = t.parent)
+				if (t.gameObject.activeInHierarchy) { T c = t.gameObject.GetComponent<T>(); if (c != null) return c; }
+			return default;
+		}
+		public T[] GetComponentsInParent<T>(bool includeInactive = false)
+		{
+			List<T> l = new List<T>();
+			for (Transform t = transform; t != null; t = t.parent)
+				if (includeInactive || t.gameObject.activeInHierarchy) l.AddRange(t.gameObject.GetComponents<T>());
+			return l.ToArray();
+		}
+		static void Collect<T>(GameObject go, bool inactive, List<T> l, bool firstOnly)
+		{
+			if (!inactive && !go.activeInHierarchy) return;
+			foreach (Component c in go.comps) if (c is T t) { l.Add(t); if (firstOnly) return; }
+			foreach (Transform ch in go.transform.children) { Collect(ch.gameObject, inactive, l, firstOnly); if (firstOnly && l.Count > 0) return; }
+		}
+
+		public static GameObject Find(string name) { return Engine.Find(name); }
+	}
+
+	public class Component : Object
+	{
+		[NonSerialized] internal GameObject go;
+		[NonSerialized] internal bool awoken, enabledState;
+
+		public GameObject gameObject { get { return go; } }
+		public Transform transform { get { return go.transform; } }
+		public override string name { get { return go.name; } set { go.name = value; } }
+		public string tag { get { return go.tag; } set { go.tag = value; } }
+		public bool CompareTag(string t) { return go.tag == t; }
+
+		public T GetComponent<T>() { return go.GetComponent<T>(); }
+		public Component GetComponent(Type type) { return go.GetComponent(type); }
+		public bool TryGetComponent<T>(out T component) { return go.TryGetComponent(out component); }
+		public T[] GetComponents<T>() { return go.GetComponents<T>(); }
+		public T GetComponentInChildren<T>() { return go.GetComponentInChildren<T>(false); }
+		public T GetComponentInChildren<T>(bool includeInactive) { return go.GetComponentInChildren<T>(includeInactive); }
+		public T[] GetComponentsInChildren<T>() { return go.GetComponentsInChildren<T>(false); }
+		public T[] GetComponentsInChildren<T>(bool includeInactive) { return go.GetComponentsInChildren<T>(includeInactive); }
+		public void GetComponentsInChildren<T>(bool includeInactive, List<T> result) { go.GetComponentsInChildren(includeInactive, result); }
+		public T GetComponentInParent<T>() { return go.GetComponentInParent<T>(); }
+		public T[] GetComponentsInParent<T>(bool includeInactive = false) { return go.GetComponentsInParent<T>(includeInactive); }
+
+		internal virtual void EngineEnable() { }
+		internal virtual void EngineDisable() { }
+	}
+
+	public class Behaviour : Component
+	{
+		[SerializeField] bool m_Enabled = true;
+		public bool enabled
+		{
+			get { return m_Enabled; }
+			set { if (m_Enabled == value) return; m_Enabled = value; Engine.RefreshComponent(this); }
+		}
+		public bool isActiveAndEnabled { get { return enabledState; } }
+	}
+
+	public class MonoBehaviour : Behaviour
+	{
+		[NonSerialized] internal bool started;
+		[NonSerialized] internal List<Coroutine> coroutines = new List<Coroutine>();
+
+		public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
+		public Coroutine StartCoroutine(string methodName)
+		{
+			MethodInfo m = Engine.FindMethod(GetType(), methodName, 0);
+			return m == null ? null : StartCoroutine((IEnumerator)m.Invoke(this, null));
+		}
+		public void StopCoroutine(Coroutine routine) { if (routine != null && routine.owner == this) Engine.StopCoroutine(routine); }
+		public void StopCoroutine(IEnumerator routine)
+		{
+			foreach (Coroutine c in coroutines.ToArray()) if (c.stack.Count > 0 && c.root == routine) Engine.StopCoroutine(c);
+		}
+		public void StopAllCoroutines() { foreach (Coroutine c in coroutines.ToArray()) Engine.StopCoroutine(c); }
+		public static void print(object message) { Debug.Log(message); }
+	}
+
+	public class ScriptableObject : Object
+	{
+		public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
+		public static ScriptableObject CreateInstance(Type type)
+		{
+			ScriptableObject so = (ScriptableObject)Activator.CreateInstance(type, true);
+			Engine.Call(so, "Awake");
+			Engine.Call(so, "OnEnable");
+			return so;
+		}
+	}
+
+	public enum Space { World, Self }
+
+	public class Transform : Component, IEnumerable
+	{
+		[SerializeField] internal Vector3 m_LocalPosition;
+		[SerializeField] internal Quaternion m_LocalRotation = Quaternion.identity;
+		[SerializeField] internal Vector3 m_LocalScale = Vector3.one;
+		[NonSerialized] internal Transform m_Parent;
+		[NonSerialized] internal List<Transform> children = new List<Transform>();
+
+		internal void CopyFrom(Transform o)
+		{
+			m_LocalPosition = o.m_LocalPosition; m_LocalRotation = o.m_LocalRotation; m_LocalScale = o.m_LocalScale;
+			m_Parent = o.m_Parent; children = o.children;
+			if (m_Parent != null) m_Parent.children[m_Parent.children.IndexOf(o)] = this;
+			foreach (Transform c in children) c.m_Parent = this;
+		}
+
+		public Transform parent { get { return m_Parent; } set { SetParent(value, true); } }
+		public Transform root { get { Transform t = this; while (t.m_Parent != null) t = t.m_Parent; return t; } }
+		public int childCount { get { return children.Count; } }
+		public Transform GetChild(int index) { return children[index]; }
+		public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
+		public Transform Find(string n)
+		{
+			Transform t = this;
+			foreach (string part in n.Split('/'))
+			{
+				Transform found = null;
+				foreach (Transform c in t.children) if (c.name == part) { found = c; break; }
+				if (found == null) return null;
+				t = found;
+			}
+			return t;
+		}
+		public int GetSiblingIndex() { return m_Parent == null ? 0 : m_Parent.children.IndexOf(this); }
+		public void SetAsLastSibling() { if (m_Parent != null) { m_Parent.children.Remove(this); m_Parent.children.Add(this); } }
+		public void SetAsFirstSibling() { if (m_Parent != null) { m_Parent.children.Remove(this); m_Parent.children.Insert(0, this); } }
+		public void SetSiblingIndex(int i) { if (m_Parent != null) { m_Parent.children.Remove(this); m_Parent.children.Insert(Mathf.Clamp(i, 0, m_Parent.children.Count), this); } }
+		public bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t.m_Parent) if (t == p) return true; return false; }
+
+		public void SetParent(Transform p) { SetParent(p, true); }
+		public void SetParent(Transform p, bool worldPositionStays)
+		{
+			if (p == m_Parent) return;
+			Vector3 wp = position; Quaternion wr = rotation; Vector3 ws = lossyScale;
+			if (m_Parent != null) m_Parent.children.Remove(this);
+			m_Parent = p;
+			if (p != null) p.children.Add(this);
+			if (worldPositionStays)
+			{
+				position = wp; rotation = wr;
+				Vector3 ps = p == null ? Vector3.one : p.lossyScale;
+				m_LocalScale = new Vector3(Div(ws.x, ps.x), Div(ws.y, ps.y), Div(ws.z, ps.z));
+			}
+			Engine.Reparented(go);
+		}
+		static float Div(float a, float b) { return b == 0 ? 0 : a / b; }
+
+		public Vector3 localPosition { get { return m_LocalPosition; } set { m_LocalPosition = value; } }
+		public Quaternion localRotation { get { return m_LocalRotation; } set { m_LocalRotation = value; } }
+		public Vector3 localScale { get { return m_LocalScale; } set { m_LocalScale = value; } }
+		public Vector3 localEulerAngles { get { return m_LocalRotation.eulerAngles; } set { m_LocalRotation = Quaternion.Euler(value); } }
+
+		public Vector3 position
+		{
+			get { return m_Parent == null ? m_LocalPosition : m_Parent.TransformPoint(m_LocalPosition); }
+			set { m_LocalPosition = m_Parent == null ? value : m_Parent.InverseTransformPoint(value); }
+		}
+		public Quaternion rotation
+		{
+			get { return m_Parent == null ? m_LocalRotation : m_Parent.rotation * m_LocalRotation; }
+			set { m_LocalRotation = m_Parent == null ? value : Quaternion.Inverse(m_Parent.rotation) * value; }
+		}
+		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
+		public Vector3 lossyScale { get { return m_Parent == null ? m_LocalScale : Vector3.Scale(m_Parent.lossyScale, m_LocalScale); } }
+		public Vector3 right { get { return rotation * Vector3.right; } set { rotation = Quaternion.FromToRotation(Vector3.right, value); } }
+		public Vector3 up { get { return rotation * Vector3.up; } set { rotation = Quaternion.FromToRotation(Vector3.up, value); } }
+		public Vector3 forward { get { return rotation * Vector3.forward; } }
+
+		public Vector3 TransformPoint(Vector3 p)
+		{
+			Vector3 l = m_LocalPosition + m_LocalRotation * Vector3.Scale(m_LocalScale, p);
+			return m_Parent == null ? l : m_Parent.TransformPoint(l);
+		}
+		public Vector3 TransformPoint(float x, float y, float z) { return TransformPoint(new Vector3(x, y, z)); }
+		public Vector3 InverseTransformPoint(Vector3 p)
+		{
+			if (m_Parent != null) p = m_Parent.InverseTransformPoint(p);
+			Vector3 v = Quaternion.Inverse(m_LocalRotation) * (p - m_LocalPosition);
+			return new Vector3(Div(v.x, m_LocalScale.x), Div(v.y, m_LocalScale.y), Div(v.z, m_LocalScale.z));
+		}
+		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
+		public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
+
+		public void Rotate(Vector3 eulers, Space relativeTo = Space.Self)
+		{
+			Quaternion q = Quaternion.Euler(eulers);
+			if (relativeTo == Space.Self) m_LocalRotation = m_LocalRotation * q;
+			else rotation = q * rotation;
+		}
+		public void Rotate(float x, float y, float z, Space relativeTo = Space.Self) { Rotate(new Vector3(x, y, z), relativeTo); }
+		public void Rotate(Vector3 axis, float angle, Space relativeTo = Space.Self)
+		{
+			Quaternion q = Quaternion.AngleAxis(angle, axis);
+			if (relativeTo == Space.Self) m_LocalRotation = m_LocalRotation * q;
+			else rotation = q * rotation;
+		}
+		public void Translate(Vector3 t, Space relativeTo = Space.Self)
+		{
+			position += relativeTo == Space.Self ? TransformDirection(t) : t;
+		}
+		public void Translate(float x, float y, float z, Space relativeTo = Space.Self) { Translate(new Vector3(x, y, z), relativeTo); }
+		public void LookAt(Vector3 worldPosition) { }
+	}
+
+	public class RectTransform : Transform
+	{
+		[SerializeField] Vector2 m_SizeDelta = new Vector2(100, 100);
+		public Vector2 anchorMin = new Vector2(0.5f, 0.5f), anchorMax = new Vector2(0.5f, 0.5f), pivot = new Vector2(0.5f, 0.5f);
+
+		public Vector2 anchoredPosition
+		{
+			get { return new Vector2(m_LocalPosition.x, m_LocalPosition.y); }
+			set { m_LocalPosition = new Vector3(value.x, value.y, m_LocalPosition.z); }
+		}
+		public Vector3 anchoredPosition3D { get { return m_LocalPosition; } set { m_LocalPosition = value; } }
+		public Vector2 sizeDelta { get { return m_SizeDelta; } set { m_SizeDelta = value; } }
+		public Rect rect { get { return new Rect(-m_SizeDelta.x * pivot.x, -m_SizeDelta.y * pivot.y, m_SizeDelta.x, m_SizeDelta.y); } }
+	}
+
+	// ---- coroutines ----
+	public class YieldInstruction { }
+	public sealed class Coroutine : YieldInstruction
+	{
+		internal MonoBehaviour owner;
+		internal IEnumerator root;
+		internal Stack<IEnumerator> stack = new Stack<IEnumerator>();
+		internal bool done;
+		internal object wait;
+		internal float waitUntil;
+		internal int frame = -1;
+	}
+	public sealed class WaitForSeconds : YieldInstruction { internal float seconds; public WaitForSeconds(float seconds) { this.seconds = seconds; } }
+	public sealed class WaitForSecondsRealtime : YieldInstruction { internal float seconds; public WaitForSecondsRealtime(float time) { seconds = time; } }
+	public sealed class WaitForEndOfFrame : YieldInstruction { }
+	public sealed class WaitForFixedUpdate : YieldInstruction { }
+	public abstract class CustomYieldInstruction : IEnumerator
+	{
+		public abstract bool keepWaiting { get; }
+		public object Current { get { return null; } }
+		public bool MoveNext() { return keepWaiting; }
+		public void Reset() { }
+	}
+	public sealed class WaitUntil : CustomYieldInstruction { Func<bool> p; public WaitUntil(Func<bool> predicate) { p = predicate; } public override bool keepWaiting { get { return !p(); } } }
+	public sealed class WaitWhile : CustomYieldInstruction { Func<bool> p; public WaitWhile(Func<bool> predicate) { p = predicate; } public override bool keepWaiting { get { return p(); } } }
+
+	// ---- attributes ----
+	[AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
+	[AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
+	[AttributeUsage(AttributeTargets.Field, AllowMultiple = true)] public class PropertyAttribute : Attribute { }
+	public sealed class HeaderAttribute : PropertyAttribute { public readonly string header; public HeaderAttribute(string header) { this.header = header; } }
+	public sealed class RangeAttribute : PropertyAttribute { public readonly float min, max; public RangeAttribute(float min, float max) { this.min = min; this.max = max; } }
+	public sealed class TooltipAttribute : PropertyAttribute { public readonly string tooltip; public TooltipAttribute(string tooltip) { this.tooltip = tooltip; } }
+	public sealed class SpaceAttribute : PropertyAttribute { public SpaceAttribute() { } public SpaceAttribute(float height) { } }
+	public sealed class TextAreaAttribute : PropertyAttribute { public TextAreaAttribute() { } public TextAreaAttribute(int minLines, int maxLines) { } }
+	public sealed class MultilineAttribute : PropertyAttribute { public MultilineAttribute() { } public MultilineAttribute(int lines) { } }
+	[AttributeUsage(AttributeTargets.Class)] public sealed class CreateAssetMenuAttribute : Attribute { public string fileName, menuName; public int order; }
+	[AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
+	[AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteAlways : Attribute { }
+	[AttributeUsage(AttributeTargets.Class)] public sealed class DisallowMultipleComponent : Attribute { }
+	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)] public sealed class RequireComponent : Attribute { public RequireComponent(Type t) { } public RequireComponent(Type t, Type t2) { } }
+	[AttributeUsage(AttributeTargets.Class)] public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } }
+	[AttributeUsage(AttributeTargets.Method)] public sealed class ContextMenu : Attribute { public ContextMenu(string itemName) { } }
+
+	// ---- Instantiate: deep clone as the engine's serializer does ----
+	static class Cloner
+	{
+		static readonly object Skip = new object();
+		static readonly Dictionary<Type, FieldInfo[]> fieldCache = new Dictionary<Type, FieldInfo[]>();
+
+		internal static Object Clone(Object original, Transform parent, bool worldStays, Vector3 pos, Quaternion rot, bool hasPose)
+		{
+			if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
+			Dictionary<object, object> map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
+			GameObject src = original is Component oc ? oc.gameObject : original as GameObject;
+			if (src == null)
+			{
+				Object o = (Object)Create(original.GetType());
+				map[original] = o;
+				CopyFields(original, o, map);
+				o.m_Name = original.m_Name + "(Clone)";
+				if (o is ScriptableObject) { Engine.Call(o, "Awake"); Engine.Call(o, "OnEnable"); }
+				return o;
+			}
+			GameObject root;
+			Engine.PushContext(parent != null ? parent.gameObject.m_Scene : Engine.TargetScene());
+			try
+			{
+				root = CloneTree(src, map);
+				foreach (KeyValuePair<object, object> kv in map)
+					if (kv.Key is Component) CopyFields(kv.Key, kv.Value, map);
+				root.m_Name = src.m_Name + "(Clone)";
+				Transform rt = root.transform;
+				if (src.transform.parent != null)
+				{
+					rt.m_LocalPosition = src.transform.position; rt.m_LocalRotation = src.transform.rotation; rt.m_LocalScale = src.transform.lossyScale;
+				}
+				if (parent != null) rt.SetParent(parent, worldStays);
+				if (hasPose) { rt.position = pos; rt.rotation = rot; }
+			}
+			finally { Engine.PopContext(); }
+			Engine.Refresh(root);
+			return (Object)map[original];
+		}
+
+		static GameObject CloneTree(GameObject src, Dictionary<object, object> map)
+		{
+			GameObject go = new GameObject(src.m_Name);
+			go.m_Active = src.m_Active; go.layer = src.layer; go.tag = src.tag;
+			map[src] = go;
+			if (src.transform.GetType() != typeof(Transform)) go.AddComponent(src.transform.GetType());
+			map[src.transform] = go.transform;
+			for (int i = 1; i < src.comps.Count; i++)
+			{
+				Component c = (Component)Activator.CreateInstance(src.comps[i].GetType(), true);
+				c.go = go;
+				go.comps.Add(c);
+				Engine.RegisterComponent(c);
+				map[src.comps[i]] = c;
+			}
+			foreach (Transform ch in src.transform.children)
+			{
+				GameObject cc = CloneTree(ch.gameObject, map);
+				cc.transform.m_Parent = go.transform;
+				go.transform.children.Add(cc.transform);
+			}
+			return go;
+		}
+
+		static object Create(Type t)
+		{
+			if (t.IsValueType || t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
+				return Activator.CreateInstance(t, true);
+			return RuntimeHelpers.GetUninitializedObject(t);
+		}
+
+		internal static FieldInfo[] SerializedFields(Type type)
+		{
+			if (fieldCache.TryGetValue(type, out FieldInfo[] r)) return r;
+			List<FieldInfo> l = new List<FieldInfo>();
+			for (Type t = type; t != null && t != typeof(Object) && t != typeof(object); t = t.BaseType)
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+					if ((f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && !f.IsInitOnly && !f.IsNotSerialized && !f.IsLiteral)
+						l.Add(f);
+			return fieldCache[type] = l.ToArray();
+		}
+
+		static void CopyFields(object src, object dst, Dictionary<object, object> map)
+		{
+			foreach (FieldInfo f in SerializedFields(src.GetType()))
+			{
+				object v = CopyValue(f.GetValue(src), map);
+				if (v != Skip) f.SetValue(dst, v);
+			}
+		}
+
+		static object CopyValue(object v, Dictionary<object, object> map)
+		{
+			if (v == null) return null;
+			if (v is Object o) return map.TryGetValue(o, out object m) ? m : o;
+			Type t = v.GetType();
+			if (t.IsValueType && !t.IsPrimitive && !t.IsEnum && t.Assembly != typeof(Object).Assembly && t.IsDefined(typeof(SerializableAttribute), false))
+			{
+				CopyFields(v, v, map); // v is a boxed copy: remap the references inside the struct
+				return v;
+			}
+			if (t.IsValueType || v is string) return v;
+			if (v is Delegate) return Skip;
+			if (v is UnityEngine.Events.UnityEventBase ev) return ev.CloneRemapped(map);
+			if (v is Array a)
+			{
+				Array na = Array.CreateInstance(t.GetElementType(), a.Length);
+				for (int i = 0; i < a.Length; i++) { object e = CopyValue(a.GetValue(i), map); if (e != Skip) na.SetValue(e, i); }
+				return na;
+			}
+			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
+			{
+				IList nl = (IList)Activator.CreateInstance(t);
+				foreach (object e in (IList)v) { object c = CopyValue(e, map); nl.Add(c == Skip ? null : c); }
+				return nl;
+			}
+			if (t.IsDefined(typeof(SerializableAttribute), false))
+			{
+				object n = Create(t);
+				CopyFields(v, n, map);
+				return n;
+			}
+			return Skip;
+		}
+
+		internal static Delegate Remap(Delegate d, Dictionary<object, object> map)
+		{
+			if (d == null) return null;
+			Delegate r = null;
+			foreach (Delegate x in d.GetInvocationList())
+			{
+				Delegate nx = x;
+				if (x.Target is Object o && map.TryGetValue(o, out object m)) nx = Delegate.CreateDelegate(x.GetType(), m, x.Method);
+				r = Delegate.Combine(r, nx);
+			}
+			return r;
+		}
+	}
+}
