@@ -1,6 +1,6 @@
 /// <summary>
-/// "Blessing used" flags are saved under the member name. EMBER is last so the members before it
-/// keep their values.
+/// "Blessing used" flags are saved under the member name. EMBER is the hunt without a blessing,
+/// which HomeController.FadeToBlack sends straight to the minigame.
 /// </summary>
 public enum BlessingType
 {
@@ -8,5 +8,5 @@ public enum BlessingType
     SlowMonster,
     Storm,
     CriticalHit,
-    EMBER
+    EMBER = None
 }

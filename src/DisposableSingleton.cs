@@ -9,15 +9,17 @@ public class DisposableSingleton<T> : MonoBehaviour where T : MonoBehaviour
 
     public static T instance
     {
-        get { return _instance; }
+        // A scene torn down without OnDestroy leaves a destroyed component behind, which reads
+        // as null.
+        get { return _instance == null ? null : _instance; }
     }
 
-    protected virtual void Awake()
+    void Awake()
     {
         _instance = this as T;
     }
 
-    protected virtual void OnDestroy()
+    void OnDestroy()
     {
         if (_instance == this)
         {

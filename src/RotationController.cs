@@ -44,7 +44,8 @@ public class RotationController : MonoBehaviour
         else
         {
             bool isPressed = Input.GetMouseButton(0);
-            bool isLeft = isPressed && mainCamera.ScreenToViewportPoint(Input.mousePosition).x < 0.5f;
+            // The pointer steers toward the half of the view it is held on.
+            bool isLeft = isPressed && Input.mousePosition.x < mainCamera.pixelWidth * 0.5f;
             bool isRight = isPressed && !isLeft;
 
             leftButton.OnPressed(isLeft);

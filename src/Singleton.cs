@@ -42,7 +42,7 @@ public class Singleton<T> : MonoBehaviour where T : MonoBehaviour
         _instance = go.AddComponent<T>();
     }
 
-    protected virtual void Awake()
+    void Awake()
     {
         _instance = this as T;
     }

@@ -420,7 +420,13 @@ namespace UnityEngine
 				if (!moved)
 				{
 					co.stack.Pop();
-					if (co.stack.Count == 0) { StopCoroutine(co); return; }
+					if (co.stack.Count == 0)
+					{
+						StopCoroutine(co);
+						// a coroutine waiting for this one goes on in the same frame, as in the engine
+						foreach (Coroutine waiter in co.waiters) if (!waiter.done && waiter.wait == co) { waiter.frame = Time.frameCount; Advance(waiter); }
+						return;
+					}
 					continue;
 				}
 				object y = top.Current;
@@ -428,6 +434,7 @@ namespace UnityEngine
 				if (y is Coroutine c && c.done) continue;
 				if (y is AsyncOperation a && a.isDone) continue;
 				co.wait = y;
+				if (y is Coroutine cw) cw.waiters.Add(co);
 				if (y is WaitForSeconds w) co.waitUntil = Time.time + w.seconds;
 				else if (y is WaitForSecondsRealtime wr) co.waitUntil = Time.realtimeSinceStartup + wr.seconds;
 				return;

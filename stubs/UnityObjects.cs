@@ -368,6 +368,7 @@ namespace UnityEngine
 		internal object wait;
 		internal float waitUntil;
 		internal int frame = -1;
+		internal List<Coroutine> waiters = new List<Coroutine>();
 	}
 	public sealed class WaitForSeconds : YieldInstruction { internal float seconds; public WaitForSeconds(float seconds) { this.seconds = seconds; } }
 	public sealed class WaitForSecondsRealtime : YieldInstruction { internal float seconds; public WaitForSecondsRealtime(float time) { seconds = time; } }
@@ -479,7 +480,7 @@ namespace UnityEngine
 			List<FieldInfo> l = new List<FieldInfo>();
 			for (Type t = type; t != null && t != typeof(Object) && t != typeof(object); t = t.BaseType)
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-					if ((f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && !f.IsInitOnly && !f.IsNotSerialized && !f.IsLiteral)
+					if ((f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && !f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute), false) && !f.IsLiteral)
 						l.Add(f);
 			return fieldCache[type] = l.ToArray();
 		}

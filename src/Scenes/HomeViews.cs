@@ -76,10 +76,10 @@ public static class HomeViews
 		home.playButton.gameObject.SetActive(false);
 		home.blacksmithButton = Button("BlacksmithButton", canvas, home.OnBlacksmithButton, -340, -700, "ui_home_blacksmith");
 		home.blacksmithNotificationIcon = ViewKit.Image("BlacksmithNotificationIcon", home.blacksmithButton.transform).gameObject;
-		home.quitButton = Button("QuitButton", canvas, home.OnQuitButton, -440, 860, null);
-		home.settingsButton = Button("SettingsButton", canvas, home.OnSettingsButton, 440, 860, null);
-		home.storeButton = Button("StoreButton", canvas, home.OnStoreButton, 440, 700, null);
-		home.gameCenterButton = Button("GameCenterButton", canvas, home.OnGameCenterButton, -440, 700, null);
+		home.quitButton = Button("QuitButton", canvas, home.OnQuitButton, -440, 860, "ui_home_quit");
+		home.settingsButton = Button("SettingsButton", canvas, home.OnSettingsButton, 440, 860, "ui_home_settings");
+		home.storeButton = Button("StoreButton", canvas, home.OnStoreButton, 440, 700, "ui_home_store");
+		home.gameCenterButton = Button("GameCenterButton", canvas, home.OnGameCenterButton, -440, 700, "ui_home_social");
 
 		CurrencyBarController bar = ViewKit.Image("CurrencyBar", canvas).gameObject.AddComponent<CurrencyBarController>();
 		((RectTransform)bar.transform).anchoredPosition = new Vector2(0, 860);
@@ -131,7 +131,7 @@ public static class HomeViews
 	{
 		Button button = ViewKit.Button(name, parent, onClick);
 		((RectTransform)button.transform).anchoredPosition = new Vector2(x, y);
-		if (key != null) Label("Label", button.transform, key);
+		if (key != null) Label(name.Replace("Button", "Label"), button.transform, key);
 		return button;
 	}
 

@@ -8,15 +8,30 @@ using UnityEngine.UI;
 /// Code-built prefabs of the hunt, in place of the editor's prefab files. World layout (x, y):
 /// the ocean spans oceanWidth 5 around x 0, the ship sails at y ShipY, the monster's head sits at
 /// y 0 with its eyes about 2 above the ship, so the ship's arcs come down through them; a tentacle
-/// strikes in the foreground container at the ship's height and idles in the background one below.
+/// strikes in the foreground container at the ship's height and idles in the background one.
 /// </summary>
 public static partial class HuntViews
 {
 	public const float ShipY = -1.5f;
-	const float TentacleBgY = ShipY - 2f;
+	const float TentacleBgY = ShipY + 0.2f;
+
+	/// <summary>
+	/// The project's layer collision matrix: the monster's thrown projectiles and fish only touch
+	/// the ship's hurtbox, not eyes, tentacles or each other.
+	/// </summary>
+	static void SetCollisionLayers()
+	{
+		int monster = LayerMask.NameToLayer(MonsterLayer), enemy = LayerMask.NameToLayer(EnemyLayer);
+		Physics2D.IgnoreLayerCollision(monster, monster);
+		Physics2D.IgnoreLayerCollision(monster, enemy);
+		Physics2D.IgnoreLayerCollision(enemy, enemy);
+	}
+
+	const string MonsterLayer = "Monster", EnemyLayer = "Enemy";
 
 	static void RegisterPrefabs()
 	{
+		SetCollisionLayers();
 		Engine.RegisterPrefab("Ship", BuildShip);
 		foreach (string map in new[] { "Home", "Tutorial", "Map0", "Map1", "Map2" })
 		{
@@ -54,16 +69,18 @@ public static partial class HuntViews
 		return ViewKit.Add<T>(name, parent, x, y);
 	}
 
-	static BoxCollider2D Box(GameObject go, float width, float height)
+	static BoxCollider2D Box(GameObject go, float width, float height, string layer = MonsterLayer)
 	{
+		go.layer = LayerMask.NameToLayer(layer);
 		BoxCollider2D box = go.AddComponent<BoxCollider2D>();
 		box.isTrigger = true;
 		box.size = new Vector2(width, height);
 		return box;
 	}
 
-	static CircleCollider2D Circle(GameObject go, float radius)
+	static CircleCollider2D Circle(GameObject go, float radius, string layer = MonsterLayer)
 	{
+		go.layer = LayerMask.NameToLayer(layer);
 		CircleCollider2D circle = go.AddComponent<CircleCollider2D>();
 		circle.isTrigger = true;
 		circle.radius = radius;
@@ -91,8 +108,9 @@ public static partial class HuntViews
 	static MeshRenderer Mesh(string name, Transform parent, Color color)
 	{
 		MeshRenderer renderer = Add<MeshRenderer>(name, parent);
-		renderer.material = new Material();
-		renderer.material.color = color;
+		renderer.sharedMaterial = new Material();
+		renderer.sharedMaterial.name = name + "Material";
+		renderer.sharedMaterial.color = color;
 		return renderer;
 	}
 
@@ -121,7 +139,7 @@ public static partial class HuntViews
 		Particles(ship.powerupParticles, 1);
 		ship.waveSprite = Add<SpriteRenderer>("Wave", t, 0f, -0.2f);
 		// Hull and mast: 0.7 wide (shipWidth), from 0.4 below to 0.6 above the waterline.
-		ship.hurtbox = Box(Node("Hurtbox", t, 0f, 0.1f), 0.7f, 1f);
+		ship.hurtbox = Box(Node("Hurtbox", t, 0f, 0.1f), 0.7f, 1f, "Default");
 		ship.sails = new List<ShipController.SailReference>();
 		Transform sails = Node("Sails", t, 0f, 0.4f).transform;
 		foreach (ProjectileType type in Enum.GetValues(typeof(ProjectileType)))
@@ -259,7 +277,7 @@ public static partial class HuntViews
 	static GameObject BuildTentacleProjectile(string name, bool isTint)
 	{
 		TentacleProjectileController projectile = Add<TentacleProjectileController>(name, null);
-		Circle(projectile.gameObject, 0.15f);
+		Circle(projectile.gameObject, 0.15f, EnemyLayer);
 		// Thrown from 1 above the waterline; it lands 0.3 below it, through the ship's hull.
 		projectile.distanceToFloor = 1.3f;
 		projectile.extraHeight = 1f;
@@ -305,7 +323,7 @@ public static partial class HuntViews
 	static GameObject BuildFish()
 	{
 		FishEnemyController fish = Add<FishEnemyController>("Fish", null);
-		Circle(fish.gameObject, 0.15f);
+		Circle(fish.gameObject, 0.15f, EnemyLayer);
 		fish.assetTransform = Node("Asset", fish.transform).transform;
 		fish.minPositionY = ShipY;
 		fish.height = 1f;
