@@ -105,8 +105,9 @@ public static class Program
 			{
 				Text text = go.GetComponent<Text>();
 				if (text != null && text.enabled && !string.IsNullOrEmpty(text.text)) output.WriteLine("  " + go.name + ": " + text.text);
-				Selectable button = (Selectable)go.GetComponent<Button>() ?? go.GetComponent<Toggle>();
-				if (button != null) output.WriteLine("  (" + go.name + (button.interactable && button.enabled ? "" : ", disabled") + ")");
+				Toggle toggle = go.GetComponent<Toggle>();
+				Selectable button = (Selectable)go.GetComponent<Button>() ?? toggle;
+				if (button != null) output.WriteLine("  (" + go.name + (toggle != null ? (toggle.isOn ? ", on" : ", off") : "") + (button.interactable && button.enabled ? "" : ", disabled") + ")");
 			}
 		}
 		return output.ToString();

@@ -129,10 +129,10 @@ namespace UnityEngine
 		public T[] GetComponentsInChildren<T>(bool includeInactive)
 		{
 			List<T> l = new List<T>();
-			Collect(this, includeInactive, l, false);
+			Collect(this, includeInactive, l, false, true);
 			return l.ToArray();
 		}
-		public void GetComponentsInChildren<T>(bool includeInactive, List<T> result) { result.Clear(); Collect(this, includeInactive, result, false); }
+		public void GetComponentsInChildren<T>(bool includeInactive, List<T> result) { result.Clear(); Collect(this, includeInactive, result, false, true); }
 		public T GetComponentInParent<T>()
 		{
 			for (Transform t = transform; t != null; t = t.parent)
@@ -146,9 +146,10 @@ namespace UnityEngine
 				if (includeInactive || t.gameObject.activeInHierarchy) l.AddRange(t.gameObject.GetComponents<T>());
 			return l.ToArray();
 		}
-		static void Collect<T>(GameObject go, bool inactive, List<T> l, bool firstOnly)
+		static void Collect<T>(GameObject go, bool inactive, List<T> l, bool firstOnly, bool root = false)
 		{
-			if (!inactive && !go.activeInHierarchy) return;
+			// GetComponentsInChildren always searches the object it is called on, then each child by its own active flag
+			if (!inactive && !(firstOnly ? go.activeInHierarchy : root || go.activeSelf)) return;
 			foreach (Component c in go.comps) if (c is T t) { l.Add(t); if (firstOnly) return; }
 			foreach (Transform ch in go.transform.children) { Collect(ch.gameObject, inactive, l, firstOnly); if (firstOnly && l.Count > 0) return; }
 		}

@@ -17,11 +17,6 @@ public abstract class TestGame : IDisposable
 		Program.Start(prefsFile);
 	}
 
-	protected void Restart()
-	{
-		Start();
-	}
-
 	protected void Play(params string[] commands)
 	{
 		foreach (string command in commands)
@@ -34,6 +29,17 @@ public abstract class TestGame : IDisposable
 	{
 		GameObject go = Engine.Find(name);
 		return go != null ? go.GetComponent<T>() : null;
+	}
+
+	/// <summary>What the player's show command prints.</summary>
+	protected static string Screen()
+	{
+		return Program.Show();
+	}
+
+	protected static PersistenceManager Save
+	{
+		get { return Singleton<PersistenceManager>.instance; }
 	}
 
 	public void Dispose()

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Spine.Unity;
 using UnityEngine;
-using UnityEngine.UI;
 
 /// <summary>
 /// Code-built prefabs of the hunt, in place of the editor's prefab files. World layout (x, y):
@@ -33,10 +32,10 @@ public static partial class HuntViews
 	{
 		SetCollisionLayers();
 		Engine.RegisterPrefab("Ship", BuildShip);
-		foreach (string map in new[] { "Home", "Tutorial", "Map0", "Map1", "Map2" })
+		for (int i = 0; i < Sceneries.Length; i++)
 		{
-			string name = map;
-			Engine.RegisterPrefab("Scenery/" + name, () => BuildScenery(name));
+			int index = i;
+			Engine.RegisterPrefab("Scenery/" + Sceneries[i], () => BuildScenery(index));
 		}
 		Engine.RegisterPrefab("Monster", BuildMonster);
 		Engine.RegisterPrefab("MonsterHead", BuildMonsterHead);
@@ -155,13 +154,14 @@ public static partial class HuntViews
 
 	// ---- scenery ----
 
-	static GameObject BuildScenery(string map)
+	static readonly string[] Sceneries = { "Home", "Tutorial", "Map0", "Map1", "Map2" };
+
+	static GameObject BuildScenery(int index)
 	{
 		Color[] seaColors = {
 			new Color(0.2f, 0.5f, 0.8f), new Color(0.25f, 0.6f, 0.7f), new Color(0.2f, 0.45f, 0.75f),
 			new Color(0.15f, 0.35f, 0.55f), new Color(0.1f, 0.25f, 0.4f) };
-		int index = Array.IndexOf(new[] { "Home", "Tutorial", "Map0", "Map1", "Map2" }, map);
-		SceneryController scenery = Add<SceneryController>("Scenery" + map, null);
+		SceneryController scenery = Add<SceneryController>("Scenery" + Sceneries[index], null);
 		scenery.shipWaveColor = seaColors[index];
 		scenery.shipAngularSpeed = 1.5f;
 		scenery.shipMaxAngle = 4f + index;

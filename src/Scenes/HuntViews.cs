@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -102,10 +103,8 @@ public static partial class HuntViews
 		scene.stormBlessing = storm;
 		scene.cloudBlessingController = Add<CloudBlessingController>("CloudBlessing", st, 0f, 2.2f);
 		scene.reviveParticle = Node("ReviveParticle", st, 0f, ShipY).transform;
-		scene.leftShipTextBubble = Add<ShipTextBubbleController>("LeftShipTextBubble", st, 0f, ShipY);
-		scene.leftShipTextBubble.gameObject.SetActive(false);
-		scene.rightShipTextBubble = Add<ShipTextBubbleController>("RightShipTextBubble", st, 0f, ShipY);
-		scene.rightShipTextBubble.gameObject.SetActive(false);
+		scene.leftShipTextBubble = ShipTextBubble("LeftShipTextBubble", st);
+		scene.rightShipTextBubble = ShipTextBubble("RightShipTextBubble", st);
 
 		// UI
 		Canvas canvas = Add<Canvas>("Canvas", null);
@@ -165,7 +164,7 @@ public static partial class HuntViews
 		tutorialBubbles.worldCamera = camera;
 		tutorialBubbles.canvasRectTransform = ct;
 		tutorialBubbles.appearDuration = 3f;
-		ViewKit.Text("Label", tutorialBubbles.transform, "");
+		Label("TutorialBubbleText", tutorialBubbles.transform, "ui_minigame_steer");
 		tutorialBubbles.gameObject.SetActive(false);
 		scene.tutorialTextBubbles = tutorialBubbles;
 
@@ -174,6 +173,24 @@ public static partial class HuntViews
 		Rect(minigame.fadeScreenImage, 0, 0, 1080, 1920);
 
 		ViewKit.EventSystem();
+	}
+
+	static readonly FieldInfo localizatorKey = typeof(Localizator).GetField("key", BindingFlags.NonPublic | BindingFlags.Instance);
+
+	static Text Label(string name, Transform parent, string key)
+	{
+		Text text = ViewKit.Text(name, parent);
+		localizatorKey.SetValue(text.gameObject.AddComponent<Localizator>(), key);
+		return text;
+	}
+
+	/// <summary>A world-space bubble that follows the ship for a moment when it is hit.</summary>
+	static ShipTextBubbleController ShipTextBubble(string name, Transform parent)
+	{
+		ShipTextBubbleController bubble = Add<ShipTextBubbleController>(name, parent, 0f, ShipY);
+		Label("ShipHitText", Add<Canvas>("Canvas", bubble.transform, 0f, 0.9f).transform, "ui_minigame_ship_hit");
+		bubble.gameObject.SetActive(false);
+		return bubble;
 	}
 
 	static ShipDirectionButton DirectionButton(string name, Transform canvas, float x)
