@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -9,7 +8,6 @@ using UnityEngine.UI;
 /// </summary>
 public static class HomeViews
 {
-	static readonly FieldInfo localizatorKey = typeof(Localizator).GetField("key", BindingFlags.NonPublic | BindingFlags.Instance);
 
 	public static void Register()
 	{
@@ -131,14 +129,8 @@ public static class HomeViews
 	{
 		Button button = ViewKit.Button(name, parent, onClick);
 		((RectTransform)button.transform).anchoredPosition = new Vector2(x, y);
-		if (key != null) Label(name.Replace("Button", "Label"), button.transform, key);
+		if (key != null) ViewKit.Label(name.Replace("Button", "Label"), button.transform, key);
 		return button;
 	}
 
-	static Text Label(string name, Transform parent, string key)
-	{
-		Text text = ViewKit.Text(name, parent);
-		localizatorKey.SetValue(text.gameObject.AddComponent<Localizator>(), key);
-		return text;
-	}
 }

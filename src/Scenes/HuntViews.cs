@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -164,7 +163,7 @@ public static partial class HuntViews
 		tutorialBubbles.worldCamera = camera;
 		tutorialBubbles.canvasRectTransform = ct;
 		tutorialBubbles.appearDuration = 3f;
-		Label("TutorialBubbleText", tutorialBubbles.transform, "ui_minigame_steer");
+		ViewKit.Label("TutorialBubbleText", tutorialBubbles.transform, "ui_minigame_steer");
 		tutorialBubbles.gameObject.SetActive(false);
 		scene.tutorialTextBubbles = tutorialBubbles;
 
@@ -175,20 +174,13 @@ public static partial class HuntViews
 		ViewKit.EventSystem();
 	}
 
-	static readonly FieldInfo localizatorKey = typeof(Localizator).GetField("key", BindingFlags.NonPublic | BindingFlags.Instance);
 
-	static Text Label(string name, Transform parent, string key)
-	{
-		Text text = ViewKit.Text(name, parent);
-		localizatorKey.SetValue(text.gameObject.AddComponent<Localizator>(), key);
-		return text;
-	}
 
 	/// <summary>A world-space bubble that follows the ship for a moment when it is hit.</summary>
 	static ShipTextBubbleController ShipTextBubble(string name, Transform parent)
 	{
 		ShipTextBubbleController bubble = Add<ShipTextBubbleController>(name, parent, 0f, ShipY);
-		Label("ShipHitText", Add<Canvas>("Canvas", bubble.transform, 0f, 0.9f).transform, "ui_minigame_ship_hit");
+		ViewKit.Label("ShipHitText", Add<Canvas>("Canvas", bubble.transform, 0f, 0.9f).transform, "ui_minigame_ship_hit");
 		bubble.gameObject.SetActive(false);
 		return bubble;
 	}

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
@@ -11,7 +10,6 @@ using UnityEngine.UI;
 /// </summary>
 public static class PopupViews
 {
-	static readonly FieldInfo localizatorKey = typeof(Localizator).GetField("key", BindingFlags.NonPublic | BindingFlags.Instance);
 	static readonly Color grey = new Color(0.5f, 0.5f, 0.5f, 1f);
 	static readonly Color red = new Color(1f, 0.2f, 0.2f, 1f);
 	static readonly ProjectileType[] projectileTypes = { ProjectileType.Base, ProjectileType.Arrow, ProjectileType.Hammer, ProjectileType.Spear };
@@ -41,8 +39,8 @@ public static class PopupViews
 		popup.myAnimator = popup.GetComponent<Animator>();
 		popup.animatorListener = popup.GetComponent<AnimatorListener>();
 		Transform root = popup.transform;
-		Label("Title", root, "ui_map_selection_title");
-		popup.generalDescriptionLabel = Label("GeneralDescription", root, "ui_map_selection_description");
+		ViewKit.Label("Title", root, "ui_map_selection_title");
+		popup.generalDescriptionLabel = ViewKit.Label("GeneralDescription", root, "ui_map_selection_description");
 		popup.stageTitleLabel = ViewKit.Text("StageTitle", root);
 		popup.stageDescriptionLabel = ViewKit.Text("StageDescription", root);
 		popup.map1ReqLevel = 5;
@@ -59,7 +57,7 @@ public static class PopupViews
 		popup.LockMap1 = ViewKit.Image("Lock", popup.mapButtons[1].transform).gameObject;
 		popup.LockMap2 = ViewKit.Image("Lock", popup.mapButtons[2].transform).gameObject;
 		popup.continueButton = Button("HuntButton", root, popup.OnContinueButton, null);
-		popup.huntLabel = Label("Label", popup.continueButton.transform, "ui_map_selection_hunt");
+		popup.huntLabel = ViewKit.Label("Label", popup.continueButton.transform, "ui_map_selection_hunt");
 		popup.cannotHuntLabelColor = grey;
 		Button("ExitButton", root, popup.OnExitButton, null);
 	}
@@ -71,7 +69,7 @@ public static class PopupViews
 		popup.animatorListener = popup.GetComponent<AnimatorListener>();
 		Transform root = popup.transform;
 		popup.shipHpProgression = Resources.Load<ShipHpProgression>("ShipHpProgression");
-		Label("Title", root, "ui_ship_stats_title");
+		ViewKit.Label("Title", root, "ui_ship_stats_title");
 		popup.hpBar = ViewKit.Image("HpBar", root).gameObject.AddComponent<HpBarController>();
 		popup.hpBar.groups = ShieldGroups(popup.hpBar.transform);
 		popup.hpLabel = ViewKit.Text("HpLabel", root);
@@ -83,16 +81,16 @@ public static class PopupViews
 		popup.minusButton = Button("MinusButton", root, popup.OnMinusHpButton, null);
 		// Two hunt buttons, one shown at a time: without and with a chosen blessing.
 		popup.continueButton = Button("HuntButton", root, popup.OnContinueButton, null);
-		popup.huntLabel = Label("Label", popup.continueButton.transform, "ui_ship_stats_hunt");
+		popup.huntLabel = ViewKit.Label("Label", popup.continueButton.transform, "ui_ship_stats_hunt");
 		popup.continueButtonBlessing = Button("HuntButton", root, popup.OnContinueButton, null);
-		popup.blessingHuntLabel = Label("Label", popup.continueButtonBlessing.transform, "ui_ship_stats_blessed_hunt");
+		popup.blessingHuntLabel = ViewKit.Label("Label", popup.continueButtonBlessing.transform, "ui_ship_stats_blessed_hunt");
 		popup.slowMonsterBlessing = Blessing("SlowMonsterButton", root);
 		popup.stormBlessing = Blessing("StormButton", root);
 		popup.criticalHitBlessing = Blessing("CriticalHitButton", root);
 		popup.blessingName = ViewKit.Text("BlessingName", root);
 		popup.blessingDescription = ViewKit.Text("BlessingDescription", root);
-		popup.blessingNotSelectedTitle = Label("BlessingNotSelectedTitle", root, "ui_ship_stats_blessing_title");
-		popup.blessingNotSelectedDescription = Label("BlessingNotSelectedDescription", root, "ui_ship_stats_blessing_description");
+		popup.blessingNotSelectedTitle = ViewKit.Label("BlessingNotSelectedTitle", root, "ui_ship_stats_blessing_title");
+		popup.blessingNotSelectedDescription = ViewKit.Label("BlessingNotSelectedDescription", root, "ui_ship_stats_blessing_description");
 		Button("ExitButton", root, popup.OnExitButton, null);
 	}
 
@@ -102,7 +100,7 @@ public static class PopupViews
 		popup.myAnimator = popup.GetComponent<Animator>();
 		popup.animatorListener = popup.GetComponent<AnimatorListener>();
 		Transform root = popup.transform;
-		Label("Title", root, "ui_blacksmith_title");
+		ViewKit.Label("Title", root, "ui_blacksmith_title");
 		// A parent button per projectile type, then one icon per level above the start (icon i shows level i+1).
 		ProjectileProgression progression = Resources.Load<ProjectileProgression>("ProjectileProgression");
 		UnityAction[] parentClicks = { popup.OnBaseParentClick, popup.OnArrowParentClick, popup.OnHammerParentClick, popup.OnSpearParentClick };
@@ -125,20 +123,20 @@ public static class PopupViews
 		popup.hammerProjectileIcons = icons[2];
 		popup.spearProjectileIcons = icons[3];
 
-		popup.noUpgradeContainer = Label("NoUpgrade", root, "ui_blacksmith_select").gameObject;
+		popup.noUpgradeContainer = ViewKit.Label("NoUpgrade", root, "ui_blacksmith_select").gameObject;
 		popup.upgradeContainer = ViewKit.Node("Upgrade", root);
 		Transform upgrade = popup.upgradeContainer.transform;
 		popup.bigDescriptionBG = ViewKit.Image("BigDescriptionBG", upgrade).gameObject;
 		popup.upgradeTitle = ViewKit.Text("UpgradeTitle", upgrade);
 		popup.upgradeDescription = ViewKit.Text("UpgradeDescription", upgrade);
-		popup.purchasedContainer = Label("Purchased", upgrade, "ui_blacksmith_purchased").gameObject;
+		popup.purchasedContainer = ViewKit.Label("Purchased", upgrade, "ui_blacksmith_purchased").gameObject;
 		popup.notPurchasedContainer = ViewKit.Node("NotPurchased", upgrade);
 		Transform buy = popup.notPurchasedContainer.transform;
 		popup.goldCost = ViewKit.Text("GoldCost", buy);
 		popup.pearlsCost = ViewKit.Text("PearlsCost", buy);
 		popup.embersCost = ViewKit.Text("EmbersCost", buy);
 		popup.upgradeButton = Button("UpgradeButton", buy, popup.OnBuyUpgradeButton, null);
-		popup.upgradeLabel = Label("Label", popup.upgradeButton.transform, "ui_blacksmith_upgrade");
+		popup.upgradeLabel = ViewKit.Label("Label", popup.upgradeButton.transform, "ui_blacksmith_upgrade");
 		popup.cannotUpgradeLabelColor = grey;
 		popup.regularPriceColor = Color.white;
 		popup.notEnoughCurrencyColor = red;
@@ -151,13 +149,13 @@ public static class PopupViews
 		popup.myAnimator = popup.GetComponent<Animator>();
 		popup.animatorListener = popup.GetComponent<AnimatorListener>();
 		Transform root = popup.transform;
-		Label("Title", root, "ui_settings_title");
+		ViewKit.Label("Title", root, "ui_settings_title");
 		popup.musicToggle = ViewKit.Toggle("MusicToggle", root, true, isOn => popup.OnMusicToggle());
-		Label("Label", popup.musicToggle.transform, "ui_settings_music");
+		ViewKit.Label("Label", popup.musicToggle.transform, "ui_settings_music");
 		popup.soundToggle = ViewKit.Toggle("SoundToggle", root, true, isOn => popup.OnSoundToggle());
-		Label("Label", popup.soundToggle.transform, "ui_settings_sound");
+		ViewKit.Label("Label", popup.soundToggle.transform, "ui_settings_sound");
 		popup.sensitivitySlider = ViewKit.Image("SensitivitySlider", root).gameObject.AddComponent<Slider>();
-		Label("Label", popup.sensitivitySlider.transform, "ui_settings_sensitivity");
+		ViewKit.Label("Label", popup.sensitivitySlider.transform, "ui_settings_sensitivity");
 		popup.activateMotionControlButton = Button("ActivateMotionButton", root, popup.OnActivateMotionControlButton, "ui_settings_motion_on");
 		popup.disableMotionControlButton = Button("DisableMotionButton", root, popup.OnDisableMotionControlButton, "ui_settings_motion_off");
 		Button("TutorialButton", root, popup.OnShowTutorialButton, "ui_settings_tutorial");
@@ -175,7 +173,7 @@ public static class PopupViews
 		popup.myAnimator = popup.GetComponent<Animator>();
 		popup.animatorListener = popup.GetComponent<AnimatorListener>();
 		Transform root = popup.transform;
-		Label("Title", root, "ui_store_title");
+		ViewKit.Label("Title", root, "ui_store_title");
 		// One bundle per BundleConfig entry, its buy button showing the price.
 		List<StoreBundle> bundles = Resources.Load<BundleConfig>("BundleConfig").bundles;
 		for (int i = 0; i < bundles.Count; i++)
@@ -196,7 +194,7 @@ public static class PopupViews
 		QuitGamePopupController popup = Popup<QuitGamePopupController>("QuitGamePopup", "quit");
 		popup.myAnimator = popup.GetComponent<Animator>();
 		popup.animatorListener = popup.GetComponent<AnimatorListener>();
-		Label("Description", popup.transform, "ui_quit_game_description");
+		ViewKit.Label("Description", popup.transform, "ui_quit_game_description");
 		Button("OkButton", popup.transform, popup.OnOkButton, "ui_quit_game_ok", -200);
 		Button("CancelButton", popup.transform, popup.OnCancelButton, "ui_quit_game_cancel", 200);
 	}
@@ -221,14 +219,14 @@ public static class PopupViews
 		popup.myAnimator = popup.GetComponent<Animator>();
 		popup.animatorListener = popup.GetComponent<AnimatorListener>();
 		Transform root = popup.transform;
-		Label("Title", root, "ui_recap_title");
+		ViewKit.Label("Title", root, "ui_recap_title");
 		popup.goldRewardItem = RewardItem("GoldReward", root, -300, "currency_1_name");
 		popup.pearlsRewardItem = RewardItem("PearlsReward", root, 0, "currency_2_name");
 		popup.embersRewardItem = RewardItem("EmbersReward", root, 300, "currency_3_name");
-		popup.shipLostLabel = Label("ShipLost", root, "ui_recap_ship_lost").gameObject;
-		popup.returnHomeLabel = Label("ReturnHome", root, "ui_recap_return_home").gameObject;
+		popup.shipLostLabel = ViewKit.Label("ShipLost", root, "ui_recap_ship_lost").gameObject;
+		popup.returnHomeLabel = ViewKit.Label("ReturnHome", root, "ui_recap_return_home").gameObject;
 		popup.doubleLootButton = Button("DoubleLootButton", root, popup.OnDoubleLootButton, null, -200, -500);
-		popup.doubleLootLabel = Label("Label", popup.doubleLootButton.transform, "ui_recap_double_loot");
+		popup.doubleLootLabel = ViewKit.Label("Label", popup.doubleLootButton.transform, "ui_recap_double_loot");
 		popup.continueButton = Button("ContinueButton", root, popup.OnContinueButton, "ui_recap_continue", 200, -500);
 	}
 
@@ -237,8 +235,8 @@ public static class PopupViews
 		EndGamePopupController popup = Popup<EndGamePopupController>("EndGamePopup", "quit");
 		popup.myAnimator = popup.GetComponent<Animator>();
 		popup.animatorListener = popup.GetComponent<AnimatorListener>();
-		Label("Title", popup.transform, "ui_end_game_title");
-		Label("Description", popup.transform, "ui_end_game_description");
+		ViewKit.Label("Title", popup.transform, "ui_end_game_title");
+		ViewKit.Label("Description", popup.transform, "ui_end_game_description");
 		Button("ContinueButton", popup.transform, popup.OnContinueButton, "ui_end_game_continue");
 	}
 
@@ -248,7 +246,7 @@ public static class PopupViews
 		popup.myAnimator = popup.GetComponent<Animator>();
 		popup.animatorListener = popup.GetComponent<AnimatorListener>();
 		Transform root = popup.transform;
-		Label("Title", root, "ui_rewards_title");
+		ViewKit.Label("Title", root, "ui_rewards_title");
 		popup.descriptionLabel = ViewKit.Text("Description", root);
 		popup.hpBar = ViewKit.Image("HpBar", root).gameObject.AddComponent<StaticHpBarController>();
 		popup.hpBar.groups = ShieldGroups(popup.hpBar.transform);
@@ -261,10 +259,10 @@ public static class PopupViews
 		popup.currencyBar = bar;
 		// The two monster labels hold format strings that Start fills with the level.
 		popup.nextMonsterButton = Button("KeepHuntingButton", root, popup.OnKeepHuntingButton, null);
-		popup.nextMonsterLabel = Label("Label", popup.nextMonsterButton.transform, "ui_rewards_next_monster");
+		popup.nextMonsterLabel = ViewKit.Label("Label", popup.nextMonsterButton.transform, "ui_rewards_next_monster");
 		popup.continueButton = popup.nextMonsterButton;
 		popup.increaseButton = Button("HarderMonsterButton", root, popup.OnIncreaseLevelButton, null);
-		popup.harderMonsterLabel = Label("Label", popup.increaseButton.transform, "ui_rewards_harder_monster");
+		popup.harderMonsterLabel = ViewKit.Label("Label", popup.increaseButton.transform, "ui_rewards_harder_monster");
 		Button("BackToTownButton", root, popup.OnBackToTownButton, "ui_rewards_back_to_town");
 	}
 
@@ -273,8 +271,8 @@ public static class PopupViews
 		RevivePopupController popup = Popup<RevivePopupController>("RevivePopup", "quit");
 		popup.myAnimator = popup.GetComponent<Animator>();
 		popup.animatorListener = popup.GetComponent<AnimatorListener>();
-		Label("Title", popup.transform, "ui_revive_title");
-		Label("Description", popup.transform, "ui_revive_description");
+		ViewKit.Label("Title", popup.transform, "ui_revive_title");
+		ViewKit.Label("Description", popup.transform, "ui_revive_description");
 		popup.reviveButton = Button("ReviveButton", popup.transform, popup.OnReviveButton, "ui_revive_revive");
 		Button("GoHomeButton", popup.transform, popup.OnGoHomeButton, "ui_revive_go_home");
 	}
@@ -284,7 +282,7 @@ public static class PopupViews
 		QuitMinigamePopup popup = Popup<QuitMinigamePopup>("QuitMinigamePopup", "quit");
 		popup.myAnimator = popup.GetComponent<Animator>();
 		popup.animatorListener = popup.GetComponent<AnimatorListener>();
-		Label("Description", popup.transform, "ui_quit_minigame_description");
+		ViewKit.Label("Description", popup.transform, "ui_quit_minigame_description");
 		Button("OkButton", popup.transform, popup.OnOkButton, "ui_quit_minigame_ok", -200);
 		Button("CancelButton", popup.transform, popup.OnCancelButton, "ui_quit_minigame_cancel", 200);
 	}
@@ -299,7 +297,7 @@ public static class PopupViews
 		popup.animator = Animate(popup.gameObject, "OnTransitionInFinished", "OnTransitionOutFinished", "transitionOut");
 		popup.overlay = ViewKit.Image("Overlay", popup.transform);
 		popup.overlay.color = new Color(0f, 0f, 0f, 0.7f);
-		Label("Text", popup.transform, "ui_tutorial_slide" + slide + "_text");
+		ViewKit.Label("Text", popup.transform, "ui_tutorial_slide" + slide + "_text");
 		popup.ContinueButton = Button("ContinueButton", popup.transform, popup.OnContinue, "ui_tutorial_continue").gameObject;
 	}
 
@@ -356,7 +354,7 @@ public static class PopupViews
 		item.goldSprite = new Sprite();
 		item.pearlsSprite = new Sprite();
 		item.embersSprite = new Sprite();
-		item.nameLabel = nameKey != null ? Label("Name", item.transform, nameKey) : ViewKit.Text("Name", item.transform);
+		item.nameLabel = nameKey != null ? ViewKit.Label("Name", item.transform, nameKey) : ViewKit.Text("Name", item.transform);
 		item.iconImage = ViewKit.Image("Icon", item.transform);
 		item.valueLabel = ViewKit.Text("Value", item.transform);
 		item.flyup = ViewKit.Add<RewardFlyupController>("Flyup", item.transform);
@@ -380,15 +378,8 @@ public static class PopupViews
 	{
 		Button button = ViewKit.Button(name, parent, onClick);
 		((RectTransform)button.transform).anchoredPosition = new Vector2(x, y);
-		if (key != null) Label("Label", button.transform, key);
+		if (key != null) ViewKit.Label("Label", button.transform, key);
 		return button;
 	}
 
-	static Text Label(string name, Transform parent, string key)
-	{
-		Text text = ViewKit.Text(name, parent);
-		text.color = Color.white;
-		localizatorKey.SetValue(text.gameObject.AddComponent<Localizator>(), key);
-		return text;
-	}
 }

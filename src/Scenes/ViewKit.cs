@@ -1,4 +1,5 @@
 using System;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
@@ -9,6 +10,8 @@ using UnityEngine.UI;
 /// </summary>
 public static class ViewKit
 {
+	static readonly FieldInfo localizatorKey = typeof(Localizator).GetField("key", BindingFlags.NonPublic | BindingFlags.Instance);
+
 	public static GameObject Node(string name, Transform parent = null, float x = 0, float y = 0)
 	{
 		GameObject go = new GameObject(name);
@@ -35,6 +38,14 @@ public static class ViewKit
 		label.gameObject.AddComponent<RectTransform>();
 		label.text = text;
 		return label;
+	}
+
+	/// <summary>A text whose Localizator fills it from the key, as the editor sets the private field.</summary>
+	public static Text Label(string name, Transform parent, string key)
+	{
+		Text text = Text(name, parent);
+		localizatorKey.SetValue(text.gameObject.AddComponent<Localizator>(), key);
+		return text;
 	}
 
 	public static Button Button(string name, Transform parent, UnityAction onClick = null)
