@@ -107,6 +107,7 @@ public static class Program
 				if (text != null && text.enabled && !string.IsNullOrEmpty(text.text)) output.WriteLine("  " + go.name + ": " + text.text);
 				Toggle toggle = go.GetComponent<Toggle>();
 				Selectable button = (Selectable)go.GetComponent<Button>() ?? toggle;
+				if (button == null && text == null && go.GetComponent<Image>() != null) output.WriteLine("  <" + go.name + ">");
 				if (button != null) output.WriteLine("  (" + go.name + (toggle != null ? (toggle.isOn ? ", on" : ", off") : "") + (button.interactable && button.enabled ? "" : ", disabled") + ")");
 			}
 		}
