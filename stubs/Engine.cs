@@ -22,9 +22,8 @@ namespace UnityEngine
 
 	public static class Time
 	{
-		public static float deltaTime, unscaledDeltaTime, time, unscaledTime, realtimeSinceStartup, timeSinceLevelLoad;
+		public static float deltaTime, unscaledDeltaTime, time, realtimeSinceStartup;
 		public static float timeScale = 1f;
-		public static float fixedDeltaTime = 0.02f;
 		public static int frameCount;
 	}
 
@@ -48,8 +47,8 @@ namespace UnityEngine
 		static readonly Stack<SceneData> context = new Stack<SceneData>();
 		static List<Component> live = new List<Component>();
 		static List<Coroutine> running = new List<Coroutine>();
-		static List<(Object obj, float at)> destroyQueue = new List<(Object, float)>();
-		class SceneRequest { public bool load; public string name; public LoadSceneMode mode; public AsyncOperation op; }
+		static List<Object> destroyQueue = new List<Object>();
+		class SceneRequest { public bool load; public string name; public LoadSceneMode mode; }
 		static List<SceneRequest> sceneRequests = new List<SceneRequest>();
 		internal static List<EventSystem> eventSystems = new List<EventSystem>();
 
@@ -66,11 +65,11 @@ namespace UnityEngine
 			ddol = new SceneData("DontDestroyOnLoad");
 			assets = new SceneData("(assets)") { loaded = false };
 			context.Clear(); live = new List<Component>(); running = new List<Coroutine>();
-			destroyQueue = new List<(Object, float)>(); sceneRequests = new List<SceneRequest>();
+			destroyQueue = new List<Object>(); sceneRequests = new List<SceneRequest>();
 			eventSystems.Clear(); builtPrefabs.Clear(); resourceCache.Clear();
 			Physics2DState.Clear();
 			keysDown.Clear(); keysNext.Clear(); pointerDown = false; pointerPos = Vector3.zero; tilt = Vector3.zero;
-			Time.deltaTime = Time.unscaledDeltaTime = Time.time = Time.unscaledTime = Time.realtimeSinceStartup = Time.timeSinceLevelLoad = 0f;
+			Time.deltaTime = Time.unscaledDeltaTime = Time.time = Time.realtimeSinceStartup = 0f;
 			Time.timeScale = 1f; Time.frameCount = 0;
 			quitRequested = false;
 			Random.InitState(0);
@@ -84,8 +83,6 @@ namespace UnityEngine
 			Time.unscaledDeltaTime = FrameTime;
 			Time.deltaTime = FrameTime * Time.timeScale;
 			Time.time += Time.deltaTime;
-			Time.timeSinceLevelLoad += Time.deltaTime;
-			Time.unscaledTime += FrameTime;
 			Time.realtimeSinceStartup += FrameTime;
 			keysDown = keysNext; keysNext = new HashSet<KeyCode>();
 
@@ -109,8 +106,6 @@ namespace UnityEngine
 					try { a(); }
 					catch (Exception e) { Debug.LogException(e); }
 				}
-			foreach (Component c in live.ToArray())
-				if (c is MonoBehaviour mb && mb.started && mb.enabledState && !mb.destroyed) Call(mb, "LateUpdate");
 			Physics2DState.Step(live);
 			ProcessDestroyQueue();
 			keysDown.Clear();
@@ -165,9 +160,6 @@ namespace UnityEngine
 		{
 			EventSystem es = EventSystem.current;
 			if (go == null || es == null || !es.enabled || !go.activeInHierarchy) return false;
-			for (Transform t = go.transform; t != null; t = t.parent)
-				foreach (CanvasGroup g in t.GetComponents<CanvasGroup>())
-					if (!g.interactable || !g.blocksRaycasts) return false;
 			Button b = go.GetComponent<Button>();
 			if (b != null)
 			{
@@ -198,7 +190,6 @@ namespace UnityEngine
 			if (activeScene == null) { activeScene = new SceneData(""); scenes.Add(activeScene); }
 			return activeScene;
 		}
-		internal static IEnumerable<Component> LiveComponents() { return live.Where(c => !c.destroyed).ToList(); }
 		internal static bool IsAsset(GameObject go) { return go.m_Scene == assets; }
 
 		internal static void Register(GameObject go)
@@ -296,19 +287,19 @@ namespace UnityEngine
 		}
 
 		// ---------------- destroy ----------------
-		internal static void QueueDestroy(Object obj, float t)
+		internal static void QueueDestroy(Object obj)
 		{
 			if (ReferenceEquals(obj, null) || obj.destroyed) return;
 			GameObject go = obj is Component c ? c.go : obj as GameObject;
 			if (go != null && go.m_Scene == assets) { Debug.LogError("Destroying assets is not permitted to avoid data loss."); return; }
-			destroyQueue.Add((obj, Time.time + t));
+			destroyQueue.Add(obj);
 		}
 
 		static void ProcessDestroyQueue()
 		{
-			List<(Object obj, float at)> due = destroyQueue.Where(d => d.at <= Time.time).ToList();
-			destroyQueue.RemoveAll(d => d.at <= Time.time);
-			foreach ((Object obj, float at) d in due) DestroyNow(d.obj);
+			List<Object> due = destroyQueue;
+			destroyQueue = new List<Object>();
+			foreach (Object o in due) DestroyNow(o);
 			live.RemoveAll(c => c.destroyed);
 		}
 
@@ -331,11 +322,7 @@ namespace UnityEngine
 				c.destroyed = true;
 				c.go.comps.Remove(c);
 			}
-			else
-			{
-				if (obj is ScriptableObject) { Call(obj, "OnDisable"); Call(obj, "OnDestroy"); }
-				obj.destroyed = true;
-			}
+			else obj.destroyed = true;
 		}
 
 		static void DisableTree(GameObject go)
@@ -367,7 +354,7 @@ namespace UnityEngine
 				Debug.LogError("Coroutine couldn't be started because the the game object '" + mb.name + "' is inactive!");
 				return null;
 			}
-			Coroutine co = new Coroutine { owner = mb, root = routine };
+			Coroutine co = new Coroutine { owner = mb };
 			co.stack.Push(routine);
 			co.frame = Time.frameCount;
 			mb.coroutines.Add(co);
@@ -400,9 +387,7 @@ namespace UnityEngine
 			switch (co.wait)
 			{
 				case WaitForSeconds _: return Time.time >= co.waitUntil - 1e-5f;
-				case WaitForSecondsRealtime _: return Time.realtimeSinceStartup >= co.waitUntil - 1e-5f;
 				case Coroutine c: return c.done;
-				case AsyncOperation a: return a.isDone;
 				default: return true;
 			}
 		}
@@ -432,11 +417,9 @@ namespace UnityEngine
 				object y = top.Current;
 				if (y is IEnumerator e2) { co.stack.Push(e2); continue; }
 				if (y is Coroutine c && c.done) continue;
-				if (y is AsyncOperation a && a.isDone) continue;
 				co.wait = y;
 				if (y is Coroutine cw) cw.waiters.Add(co);
 				if (y is WaitForSeconds w) co.waitUntil = Time.time + w.seconds;
-				else if (y is WaitForSecondsRealtime wr) co.waitUntil = Time.realtimeSinceStartup + wr.seconds;
 				return;
 			}
 		}
@@ -449,9 +432,8 @@ namespace UnityEngine
 				Debug.LogError("Scene '" + name + "' couldn't be loaded because it has not been added to the build settings");
 				return null;
 			}
-			SceneRequest r = new SceneRequest { load = true, name = name, mode = mode, op = new AsyncOperation() };
-			sceneRequests.Add(r);
-			return r.op;
+			sceneRequests.Add(new SceneRequest { load = true, name = name, mode = mode });
+			return new AsyncOperation();
 		}
 
 		internal static AsyncOperation RequestUnload(string name)
@@ -461,9 +443,8 @@ namespace UnityEngine
 				Debug.LogError("Scene to unload is invalid: " + name);
 				return null;
 			}
-			SceneRequest r = new SceneRequest { load = false, name = name, op = new AsyncOperation() };
-			sceneRequests.Add(r);
-			return r.op;
+			sceneRequests.Add(new SceneRequest { load = false, name = name });
+			return new AsyncOperation();
 		}
 
 		static void ProcessSceneRequests()
@@ -474,7 +455,6 @@ namespace UnityEngine
 			{
 				if (r.load) LoadNow(r.name, r.mode);
 				else UnloadNow(r.name);
-				r.op.Finish();
 			}
 		}
 
@@ -485,7 +465,6 @@ namespace UnityEngine
 				foreach (SceneData s in scenes.ToArray()) UnloadData(s);
 				scenes.Clear();
 				activeScene = null;
-				Time.timeSinceLevelLoad = 0;
 			}
 			SceneData sd = new SceneData(name);
 			scenes.Add(sd);
@@ -514,8 +493,5 @@ namespace UnityEngine
 				if (!go.destroyed && go.transform.parent == null) DestroyNow(go);
 			s.loaded = false;
 		}
-
-		internal static Scene ActiveScene() { return new Scene(activeScene); }
-		internal static Scene SceneByName(string name) { return new Scene(scenes.FirstOrDefault(s => s.name == name)); }
 	}
 }

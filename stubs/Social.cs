@@ -1,5 +1,5 @@
 // Stand-in for Unity's Social API (UnityEngine.Social, UnityEngine.SocialPlatforms) and the
-// sign-in service behind it, which cannot be had here: a local player "Player" signs in on a
+// sign-in service behind it, which cannot be had here: a local player signs in on a
 // later frame; reported achievement progress and scores are kept and printed by the screens.
 using System;
 using System.Collections.Generic;
@@ -12,7 +12,6 @@ namespace UnityEngine.SocialPlatforms
 	{
 		void Authenticate(Action<bool> callback);
 		bool authenticated { get; }
-		string userName { get; }
 	}
 }
 
@@ -23,7 +22,6 @@ namespace UnityEngine
 		class LocalUser : ILocalUser
 		{
 			public bool authenticated { get; set; }
-			public string userName { get { return authenticated ? "Player" : ""; } }
 
 			public void Authenticate(Action<bool> callback)
 			{

@@ -30,12 +30,10 @@ namespace Spine
 
 	public class Skeleton
 	{
-		public float R = 1f, G = 1f, B = 1f, A = 1f;
+		// The tint the skeleton is drawn with; nothing is drawn here, so it is only kept.
+		public Color color = Color.white;
 
-		public void SetColor(Color color)
-		{
-			R = color.r; G = color.g; B = color.b; A = color.a;
-		}
+		public void SetColor(Color _color) { color = _color; }
 	}
 
 	public class TrackEntry

@@ -8,14 +8,12 @@ namespace UnityEngine
 	public abstract class Collider2D : Behaviour
 	{
 		public bool isTrigger;
-		public Vector2 offset;
 
 		internal Vector2 Center
 		{
-			get { Vector3 s = transform.lossyScale; Vector3 p = transform.position; return new Vector2(p.x + offset.x * s.x, p.y + offset.y * s.y); }
+			get { Vector3 p = transform.position; return new Vector2(p.x, p.y); }
 		}
 		internal bool Alive { get { return !destroyed && enabled && gameObject.activeInHierarchy && !Engine.IsAsset(gameObject); } }
-		public Bounds bounds { get { Vector2 h = HalfExtents(); return new Bounds(Center, new Vector3(h.x * 2, h.y * 2, 0)); } }
 		internal abstract Vector2 HalfExtents();
 		public abstract bool OverlapPoint(Vector2 point);
 		public bool IsTouching(Collider2D other)
@@ -41,17 +39,6 @@ namespace UnityEngine
 			Vector2 c = Center, h = HalfExtents();
 			return Alive && Math.Abs(point.x - c.x) <= h.x && Math.Abs(point.y - c.y) <= h.y;
 		}
-	}
-
-	public enum RigidbodyType2D { Dynamic, Kinematic, Static }
-
-	public class Rigidbody2D : Component
-	{
-		public RigidbodyType2D bodyType;
-		public bool isKinematic;
-		public float gravityScale = 1f;
-		public Vector2 velocity;
-		public bool simulated = true;
 	}
 
 	public static class Physics2D
