@@ -12,7 +12,7 @@ using UnityEngine.UI;
 /// </summary>
 public static class Program
 {
-	const float FramesAfterCommand = 1f;
+	const float SecondsAfterCommand = 1f;
 
 	public static int Main(string[] args)
 	{
@@ -53,11 +53,11 @@ public static class Program
 				GameObject target = Engine.Find(words[1]);
 				if (target == null) Console.WriteLine("No active object named " + words[1]);
 				else if (!Engine.Click(target)) Console.WriteLine(words[1] + " can't be clicked now");
-				Engine.Run(FramesAfterCommand);
+				Engine.Run(SecondsAfterCommand);
 				break;
 			case "key":
 				Engine.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true));
-				Engine.Run(FramesAfterCommand);
+				Engine.Run(SecondsAfterCommand);
 				break;
 			case "hold":
 				float x = words[1].ToLowerInvariant() == "left" ? Screen.width * 0.25f : Screen.width * 0.75f;
@@ -77,7 +77,7 @@ public static class Program
 				Slider slider = sliderObject != null ? sliderObject.GetComponent<Slider>() : null;
 				if (slider == null) Console.WriteLine("No active slider named " + words[1]);
 				else slider.value = Number(words, 2);
-				Engine.Run(FramesAfterCommand);
+				Engine.Run(SecondsAfterCommand);
 				break;
 			case "wait":
 				Engine.Run(Number(words, 1));
@@ -94,7 +94,7 @@ public static class Program
 		return !Engine.quitRequested;
 	}
 
-	/// <summary>The loaded scenes with their active texts and buttons.</summary>
+	/// <summary>The loaded scenes with their active texts, buttons, toggles and other images.</summary>
 	public static string Show()
 	{
 		StringWriter output = new StringWriter();

@@ -36,7 +36,6 @@ public class ProjectileController : MonoBehaviour
     private float xSpeed;
     private float currentYSpeed;
     private float initialHeight;
-    private bool isActive;
     private Transform myTransform;
 
     private ProjectileController prefab;
@@ -68,17 +67,11 @@ public class ProjectileController : MonoBehaviour
         initialHeight = myTransform.position.y;
         myTransform.rotation = Quaternion.identity;
 
-        isActive = true;
-
         DisposableSingleton<LogicReferences>.instance.audioManager.Play(throwSfx);
     }
 
     public void _Update()
     {
-        if (Time.deltaTime == 0) { return; }
-
-        if (!isActive) { return; }
-
         currentYSpeed -= gravity * Time.deltaTime;
         myTransform.position += new Vector3(xSpeed, currentYSpeed, 0) * Time.deltaTime;
 
@@ -132,7 +125,6 @@ public class ProjectileController : MonoBehaviour
     /// </summary>
     void EndTrajectory()
     {
-        isActive = false;
         onEndTrajectory(this, prefab);
     }
 }

@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -12,7 +11,7 @@ public class ProjectileManager : MonoBehaviour
 
     private Transform myTransform;
 
-    [NonSerialized] public List<ProjectileController> activeProjectiles = new List<ProjectileController>();
+    private List<ProjectileController> activeProjectiles = new List<ProjectileController>();
 
     /// <summary>
     /// Must run once before any shot.

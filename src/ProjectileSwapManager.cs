@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Power-ups during a hunt (not in the tutorial): every spawnPeriod seconds of play a pickup floats
-/// up at a random spot of the ocean; when the ship sails over it the ship gets a random power-up
+/// Power-ups during a hunt (not in the tutorial): every spawnPeriod seconds of play a pickup appears
+/// at a random spot of the ocean; when the ship sails over it the ship gets a random power-up
 /// projectile for powerupDuration seconds. The ship goes back to Base by itself.
 /// </summary>
 public class ProjectileSwapManager : MonoBehaviour

@@ -5,7 +5,7 @@ using UnityEngine.Purchasing;
 
 /// <summary>
 /// Sign-in, achievements and leaderboards through the platform's social service, and the store's
-/// bundles bought through billing. Achievement and leaderboard ids are the lowercased names.
+/// bundles bought through billing. Achievement ids are the lowercased names.
 /// </summary>
 public class SocialManager : Singleton<SocialManager>
 {
@@ -37,8 +37,6 @@ public class SocialManager : Singleton<SocialManager>
         { AchievementType.Seas_Bounty, 10000 },
         { AchievementType.Chosen_One, 10 }
     };
-
-    private BundleConfig bundleConfig;
 
     public bool isLoggedIn
     {
@@ -102,12 +100,7 @@ public class SocialManager : Singleton<SocialManager>
 
     public StoreBundle GetStoreBundle(string bundleId)
     {
-        if (bundleConfig == null)
-        {
-            bundleConfig = Resources.Load<BundleConfig>("BundleConfig");
-        }
-
-        return bundleConfig.bundles.Find((StoreBundle bundle) => bundle.storeId == bundleId);
+        return Resources.Load<BundleConfig>("BundleConfig").bundles.Find((StoreBundle bundle) => bundle.storeId == bundleId);
     }
 
     /// <summary>

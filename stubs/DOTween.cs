@@ -118,7 +118,7 @@ namespace DG.Tweening
 		{
 			return new Tweener(target, duration, () => {
 				Color c0 = target.color;
-				return t => target.color = Lerp(c0, endValue, t);
+				return t => target.color = Color.Lerp(c0, endValue, t);
 			});
 		}
 
@@ -126,13 +126,8 @@ namespace DG.Tweening
 		{
 			return new Tweener(target, duration, () => {
 				Color c0 = target.color;
-				return t => target.color = Lerp(c0, endValue, t);
+				return t => target.color = Color.Lerp(c0, endValue, t);
 			});
-		}
-
-		static Color Lerp(Color a, Color b, float t)
-		{
-			return new Color(a.r + (b.r - a.r) * t, a.g + (b.g - a.g) * t, a.b + (b.b - a.b) * t, a.a + (b.a - a.a) * t);
 		}
 	}
 }

@@ -15,7 +15,6 @@ namespace UnityEngine
 	internal class SceneData
 	{
 		public string name;
-		public bool loaded = true;
 		public List<GameObject> objects = new List<GameObject>();
 		public SceneData(string name) { this.name = name; }
 	}
@@ -24,7 +23,7 @@ namespace UnityEngine
 	{
 		public static float deltaTime, unscaledDeltaTime, time, realtimeSinceStartup;
 		public static float timeScale = 1f;
-		public static int frameCount;
+		internal static int frameCount;
 	}
 
 	public static class Engine
@@ -43,7 +42,7 @@ namespace UnityEngine
 		static List<SceneData> scenes = new List<SceneData>();
 		static SceneData activeScene;
 		static SceneData ddol = new SceneData("DontDestroyOnLoad");
-		static SceneData assets = new SceneData("(assets)") { loaded = false };
+		static SceneData assets = new SceneData("(assets)");
 		static readonly Stack<SceneData> context = new Stack<SceneData>();
 		static List<Component> live = new List<Component>();
 		static List<Coroutine> running = new List<Coroutine>();
@@ -63,7 +62,7 @@ namespace UnityEngine
 				foreach (GameObject go in s.objects) { go.destroyed = true; foreach (Component c in go.comps) c.destroyed = true; }
 			scenes = new List<SceneData>(); activeScene = null;
 			ddol = new SceneData("DontDestroyOnLoad");
-			assets = new SceneData("(assets)") { loaded = false };
+			assets = new SceneData("(assets)");
 			context.Clear(); live = new List<Component>(); running = new List<Coroutine>();
 			destroyQueue = new List<Object>(); sceneRequests = new List<SceneRequest>();
 			eventSystems.Clear(); builtPrefabs.Clear(); resourceCache.Clear();
@@ -124,7 +123,7 @@ namespace UnityEngine
 		{
 			GameObject root = PrefabRoot(path);
 			if (root == null) return null;
-			if (typeof(T) == typeof(GameObject) || typeof(T) == typeof(Object)) return root as T;
+			if (typeof(T) == typeof(GameObject)) return root as T;
 			return root.GetComponent(typeof(T)) as T;
 		}
 
@@ -438,7 +437,7 @@ namespace UnityEngine
 
 		internal static AsyncOperation RequestUnload(string name)
 		{
-			if (!scenes.Any(s => s.name == name && s.loaded) && !sceneRequests.Any(r => r.load && r.name == name))
+			if (!scenes.Any(s => s.name == name) && !sceneRequests.Any(r => r.load && r.name == name))
 			{
 				Debug.LogError("Scene to unload is invalid: " + name);
 				return null;
@@ -491,7 +490,6 @@ namespace UnityEngine
 		{
 			foreach (GameObject go in s.objects.ToArray())
 				if (!go.destroyed && go.transform.parent == null) DestroyNow(go);
-			s.loaded = false;
 		}
 	}
 }

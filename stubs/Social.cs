@@ -25,7 +25,7 @@ namespace UnityEngine
 
 			public void Authenticate(Action<bool> callback)
 			{
-				later.Add(0f, () => { authenticated = true; if (callback != null) callback(true); });
+				later.Add(0f, () => { authenticated = true; callback(true); });
 			}
 		}
 
@@ -43,13 +43,13 @@ namespace UnityEngine
 		public static void ReportProgress(string achievementID, double progress, Action<bool> callback)
 		{
 			reportedProgress[achievementID] = progress;
-			later.Add(0f, () => { if (callback != null) callback(true); });
+			later.Add(0f, () => callback(true));
 		}
 
 		public static void ReportScore(long score, string board, Action<bool> callback)
 		{
 			reportedScores[board] = score;
-			later.Add(0f, () => { if (callback != null) callback(true); });
+			later.Add(0f, () => callback(true));
 		}
 
 		public static void ShowAchievementsUI()

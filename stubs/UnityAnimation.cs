@@ -64,13 +64,6 @@ namespace UnityEngine
 			fired = new bool[clip.events == null ? 0 : clip.events.Length];
 		}
 
-		AnimationClip ClipByName(string name)
-		{
-			if (m_Controller == null || m_Controller.animationClips == null) return null;
-			foreach (AnimationClip c in m_Controller.animationClips) if (c != null && c.name == name) return c;
-			return null;
-		}
-
 		AnimationClip ClipByHash(int hash)
 		{
 			if (m_Controller == null || m_Controller.animationClips == null) return null;
@@ -78,7 +71,7 @@ namespace UnityEngine
 			return null;
 		}
 
-		public void SetTrigger(string name) { AnimationClip c = ClipByName(name); if (c != null) Begin(c); }
+		public void SetTrigger(string name) { SetTrigger(StringToHash(name)); }
 		public void SetTrigger(int id) { AnimationClip c = ClipByHash(id); if (c != null) Begin(c); }
 
 		internal void Step(float dt)

@@ -13,13 +13,13 @@ namespace UnityEngine
 		public static bool GetMouseButton(int button) { return button == 0 && Engine.pointerDown; }
 	}
 
-	public static class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
+	public static class SleepTimeout { public const int NeverSleep = -1; }
 
 	public static class Screen
 	{
 		public static int width = 1080;
 		public static int height = 1920;
-		public static int sleepTimeout = SleepTimeout.SystemSetting;
+		public static int sleepTimeout;
 	}
 
 	public enum SystemLanguage
@@ -52,29 +52,24 @@ namespace UnityEngine
 
 	public struct LayerMask
 	{
-		static readonly string[] builtin = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI" };
-		static readonly Dictionary<string, int> custom = new Dictionary<string, int>();
+		// "Default" is layer 0; the project's own layers follow from 8 in the order first asked for.
+		static readonly Dictionary<string, int> layers = new Dictionary<string, int> { { "Default", 0 } };
 		public static int NameToLayer(string layerName)
 		{
-			int i = Array.IndexOf(builtin, layerName);
-			if (i >= 0 && layerName != "") return i;
-			if (string.IsNullOrEmpty(layerName)) return -1;
-			if (!custom.TryGetValue(layerName, out int l)) custom[layerName] = l = 8 + custom.Count;
+			if (!layers.TryGetValue(layerName, out int l)) layers[layerName] = l = 7 + layers.Count;
 			return l;
 		}
 	}
 
 	public class Camera : Behaviour
 	{
-		public bool orthographic = true;
 		public float orthographicSize = 5f;
-		public float aspect { get { return (float)Screen.width / Screen.height; } }
 		public int pixelWidth { get { return Screen.width; } }
 
 		public Vector3 WorldToViewportPoint(Vector3 p)
 		{
 			Vector3 c = transform.position;
-			float h = orthographicSize, w = h * aspect;
+			float h = orthographicSize, w = h * ((float)Screen.width / Screen.height);
 			return new Vector3(((p.x - c.x) / w + 1f) * 0.5f, ((p.y - c.y) / h + 1f) * 0.5f, p.z - c.z);
 		}
 	}
@@ -97,17 +92,15 @@ namespace UnityEngine
 	public class Material : Object
 	{
 		public Color color = Color.white;
-		public Vector2 mainTextureOffset;
 		readonly Dictionary<string, Vector2> offsets = new Dictionary<string, Vector2>();
 		public Material() { }
 		public Material(Material source)
 		{
 			name = source.name; color = source.color;
-			mainTextureOffset = source.mainTextureOffset;
 			offsets = new Dictionary<string, Vector2>(source.offsets);
 		}
-		public void SetTextureOffset(string name, Vector2 value) { if (name == "_MainTex") mainTextureOffset = value; else offsets[name] = value; }
-		public Vector2 GetTextureOffset(string name) { return name == "_MainTex" ? mainTextureOffset : offsets.TryGetValue(name, out Vector2 v) ? v : Vector2.zero; }
+		public void SetTextureOffset(string name, Vector2 value) { offsets[name] = value; }
+		public Vector2 GetTextureOffset(string name) { return offsets.TryGetValue(name, out Vector2 v) ? v : Vector2.zero; }
 	}
 
 	public class Renderer : Component

@@ -5,7 +5,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
-using System.Runtime.CompilerServices;
 
 namespace UnityEngine
 {
@@ -46,7 +45,6 @@ namespace UnityEngine
 		[NonSerialized] internal SceneData m_Scene;
 		[NonSerialized] internal bool m_Active = true;
 		public int layer;
-		public string tag = "Untagged";
 
 		public GameObject(string name)
 		{
@@ -159,14 +157,10 @@ namespace UnityEngine
 
 	public class ScriptableObject : Object
 	{
-		public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
-		public static ScriptableObject CreateInstance(Type type)
-		{
-			return (ScriptableObject)Activator.CreateInstance(type, true);
-		}
+		public static T CreateInstance<T>() where T : ScriptableObject { return (T)Activator.CreateInstance(typeof(T), true); }
 	}
 
-	public class Transform : Component, IEnumerable
+	public class Transform : Component
 	{
 		[SerializeField] internal Vector3 m_LocalPosition;
 		[SerializeField] internal Quaternion m_LocalRotation = Quaternion.identity;
@@ -186,7 +180,6 @@ namespace UnityEngine
 		public Transform root { get { Transform t = this; while (t.m_Parent != null) t = t.m_Parent; return t; } }
 		public int childCount { get { return children.Count; } }
 		public Transform GetChild(int index) { return children[index]; }
-		public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
 
 		public void SetParent(Transform p) { SetParent(p, true); }
 		public void SetParent(Transform p, bool worldPositionStays)
@@ -294,11 +287,6 @@ namespace UnityEngine
 				foreach (KeyValuePair<object, object> kv in map)
 					if (kv.Key is Component) CopyFields(kv.Key, kv.Value, map);
 				root.m_Name = src.m_Name + "(Clone)";
-				Transform rt = root.transform;
-				if (src.transform.parent != null)
-				{
-					rt.m_LocalPosition = src.transform.position; rt.m_LocalRotation = src.transform.rotation; rt.m_LocalScale = src.transform.lossyScale;
-				}
 			}
 			finally { Engine.PopContext(); }
 			Engine.Refresh(root);
@@ -308,7 +296,7 @@ namespace UnityEngine
 		static GameObject CloneTree(GameObject src, Dictionary<object, object> map)
 		{
 			GameObject go = new GameObject(src.m_Name);
-			go.m_Active = src.m_Active; go.layer = src.layer; go.tag = src.tag;
+			go.m_Active = src.m_Active; go.layer = src.layer;
 			map[src] = go;
 			if (src.transform.GetType() != typeof(Transform)) go.AddComponent(src.transform.GetType());
 			map[src.transform] = go.transform;
@@ -327,13 +315,6 @@ namespace UnityEngine
 				go.transform.children.Add(cc.transform);
 			}
 			return go;
-		}
-
-		static object Create(Type t)
-		{
-			if (t.IsValueType || t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
-				return Activator.CreateInstance(t, true);
-			return RuntimeHelpers.GetUninitializedObject(t);
 		}
 
 		internal static FieldInfo[] SerializedFields(Type type)
@@ -361,14 +342,8 @@ namespace UnityEngine
 			if (v == null) return null;
 			if (v is Object o) return map.TryGetValue(o, out object m) ? m : o;
 			Type t = v.GetType();
-			if (t.IsValueType && !t.IsPrimitive && !t.IsEnum && t.Assembly != typeof(Object).Assembly && t.IsDefined(typeof(SerializableAttribute), false))
-			{
-				CopyFields(v, v, map); // v is a boxed copy: remap the references inside the struct
-				return v;
-			}
 			if (t.IsValueType || v is string) return v;
 			if (v is Delegate) return Skip;
-			if (v is UnityEngine.Events.UnityEventBase ev) return ev.CloneRemapped(map);
 			if (v is Array a)
 			{
 				Array na = Array.CreateInstance(t.GetElementType(), a.Length);
@@ -383,24 +358,11 @@ namespace UnityEngine
 			}
 			if (t.IsDefined(typeof(SerializableAttribute), false))
 			{
-				object n = Create(t);
+				object n = Activator.CreateInstance(t, true);
 				CopyFields(v, n, map);
 				return n;
 			}
 			return Skip;
-		}
-
-		internal static Delegate Remap(Delegate d, Dictionary<object, object> map)
-		{
-			if (d == null) return null;
-			Delegate r = null;
-			foreach (Delegate x in d.GetInvocationList())
-			{
-				Delegate nx = x;
-				if (x.Target is Object o && map.TryGetValue(o, out object m)) nx = Delegate.CreateDelegate(x.GetType(), m, x.Method);
-				r = Delegate.Combine(r, nx);
-			}
-			return r;
 		}
 	}
 }

@@ -7,8 +7,6 @@ namespace UnityEngine
 {
 	public abstract class Collider2D : Behaviour
 	{
-		public bool isTrigger;
-
 		internal Vector2 Center
 		{
 			get { Vector3 p = transform.position; return new Vector2(p.x, p.y); }
@@ -45,10 +43,9 @@ namespace UnityEngine
 	{
 		// the project's layer collision matrix (a setting: kept across Engine.Reset)
 		internal static readonly HashSet<(int, int)> ignored = new HashSet<(int, int)>();
-		public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
+		public static void IgnoreLayerCollision(int layer1, int layer2)
 		{
-			(int, int) k = (Math.Min(layer1, layer2), Math.Max(layer1, layer2));
-			if (ignore) ignored.Add(k); else ignored.Remove(k);
+			ignored.Add((Math.Min(layer1, layer2), Math.Max(layer1, layer2)));
 		}
 		public static bool GetIgnoreLayerCollision(int layer1, int layer2) { return ignored.Contains((Math.Min(layer1, layer2), Math.Max(layer1, layer2))); }
 	}

@@ -12,14 +12,8 @@ namespace UnityEngine.Events
 	[Serializable]
 	public abstract class UnityEventBase
 	{
-		[SerializeField] internal List<Delegate> m_Calls = new List<Delegate>();
+		[NonSerialized] List<Delegate> m_Calls = new List<Delegate>();
 
-		internal UnityEventBase CloneRemapped(Dictionary<object, object> map)
-		{
-			UnityEventBase n = (UnityEventBase)Activator.CreateInstance(GetType(), true);
-			foreach (Delegate d in m_Calls) n.m_Calls.Add(Cloner.Remap(d, map));
-			return n;
-		}
 		protected void Add(Delegate d) { if (d != null) m_Calls.Add(d); }
 		protected void InvokeAll(Action<Delegate> call)
 		{
@@ -48,11 +42,7 @@ namespace UnityEngine.Events
 
 namespace UnityEngine.EventSystems
 {
-	public class UIBehaviour : MonoBehaviour
-	{
-	}
-
-	public class EventSystem : UIBehaviour
+	public class EventSystem : MonoBehaviour
 	{
 		public static EventSystem current
 		{
@@ -80,24 +70,18 @@ namespace UnityEngine
 
 namespace UnityEngine.UI
 {
-	using UnityEngine.EventSystems;
-
-	public abstract class Graphic : UIBehaviour
+	public abstract class Graphic : MonoBehaviour
 	{
 		[SerializeField] Color m_Color = Color.white;
 		public virtual Color color { get { return m_Color; } set { m_Color = value; } }
 	}
 
-	public abstract class MaskableGraphic : Graphic
-	{
-	}
-
-	public class Image : MaskableGraphic
+	public class Image : Graphic
 	{
 		public Sprite sprite;
 	}
 
-	public class Text : MaskableGraphic
+	public class Text : Graphic
 	{
 		[SerializeField] string m_Text = "";
 		public virtual string text { get { return m_Text; } set { m_Text = value ?? ""; } }
@@ -110,11 +94,10 @@ namespace UnityEngine.UI
 		public Sprite pressedSprite, disabledSprite;
 	}
 
-	public class Selectable : UIBehaviour
+	public class Selectable : MonoBehaviour
 	{
 		[SerializeField] bool m_Interactable = true;
 		public bool interactable { get { return m_Interactable; } set { m_Interactable = value; } }
-		public Graphic targetGraphic;
 		public SpriteState spriteState;
 	}
 
@@ -133,13 +116,12 @@ namespace UnityEngine.UI
 		public bool isOn
 		{
 			get { return m_IsOn; }
-			set { Set(value, true); }
-		}
-		void Set(bool value, bool notify)
-		{
-			if (m_IsOn == value) return;
-			m_IsOn = value;
-			if (notify) onValueChanged.Invoke(value);
+			set
+			{
+				if (m_IsOn == value) return;
+				m_IsOn = value;
+				onValueChanged.Invoke(value);
+			}
 		}
 	}
 
@@ -151,14 +133,13 @@ namespace UnityEngine.UI
 		public float value
 		{
 			get { return m_Value; }
-			set { Set(value, true); }
-		}
-		void Set(float v, bool notify)
-		{
-			v = Mathf.Clamp01(v);
-			if (m_Value == v) return;
-			m_Value = v;
-			if (notify) onValueChanged.Invoke(v);
+			set
+			{
+				float v = Mathf.Clamp01(value);
+				if (m_Value == v) return;
+				m_Value = v;
+				onValueChanged.Invoke(v);
+			}
 		}
 	}
 }

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -25,7 +24,7 @@ public static class HomeViews
 		landing.shipPrefab = Engine.Prefab<ShipController>("Ship");
 		landing.sceneryPrefab = Engine.Prefab<SceneryController>("Scenery/Tutorial");
 		landing.monsterProgression = Resources.Load<TextAsset>("MonsterProgression/Tutorial");
-		landing.audioManager = Audio();
+		landing.audioManager = ViewKit.Audio();
 		ViewKit.EventSystem();
 	}
 
@@ -38,29 +37,16 @@ public static class HomeViews
 		home.shipPrefab = Engine.Prefab<ShipController>("Ship");
 		home.vikingPathPrefab = Engine.Prefab<VikingPath>("VikingPath");
 		home.vikingPrefab = Engine.Prefab<VikingController>("Viking");
-		home.audioManager = Audio();
+		home.audioManager = ViewKit.Audio();
 
 		Camera camera = ViewKit.Add<Camera>("SceneryCamera");
 		camera.transform.position = new Vector3(0, 0, -10);
-		camera.orthographic = true;
 		home.sceneryCamera = camera;
 		home.sceneryController = Object.Instantiate(Engine.Prefab<SceneryController>("Scenery/Home"));
 		home.shipContainer = ViewKit.Node("ShipContainer", null, 0, -1.5f).transform;
-		home.arrivingShipContainer = ViewKit.Node("ArrivingShipContainer", null, -4f, -1.5f).transform;
 		home.vikingContainer = ViewKit.Node("VikingContainer", null, 2f, -1.2f).transform;
 
-		MusicController music = ViewKit.Add<MusicController>("Music");
-		music.gameObject.AddComponent<AudioSource>();
-		music.musicList = new List<MusicController.MusicGroup>();
-		foreach (MusicController.MusicType type in new[] { MusicController.MusicType.Primary, MusicController.MusicType.Secondary })
-		{
-			MusicController.MusicGroup group = new MusicController.MusicGroup();
-			group.audioClip = new AudioClip();
-			group.audioClip.name = "music_" + type;
-			group.musicType = type;
-			music.musicList.Add(group);
-		}
-		home.musicController = music;
+		home.musicController = ViewKit.Music("Music", null, "music_");
 
 		Transform canvas = ViewKit.Add<Canvas>("Canvas").transform;
 		home.titleImage = ViewKit.Image("TitleImage", canvas);
@@ -118,18 +104,11 @@ public static class HomeViews
 		return path.gameObject;
 	}
 
-	static AudioManager Audio()
-	{
-		AudioManager audio = ViewKit.Add<AudioManager>("AudioManager");
-		audio.audioConfig = Resources.Load<AudioConfig>("AudioConfig");
-		return audio;
-	}
-
 	static Button Button(string name, Transform parent, UnityEngine.Events.UnityAction onClick, float x, float y, string key)
 	{
 		Button button = ViewKit.Button(name, parent, onClick);
 		((RectTransform)button.transform).anchoredPosition = new Vector2(x, y);
-		if (key != null) ViewKit.Label(name.Replace("Button", "Label"), button.transform, key);
+		ViewKit.Label(name.Replace("Button", "Label"), button.transform, key);
 		return button;
 	}
 

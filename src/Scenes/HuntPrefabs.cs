@@ -72,7 +72,6 @@ public static partial class HuntViews
 	{
 		go.layer = LayerMask.NameToLayer(layer);
 		BoxCollider2D box = go.AddComponent<BoxCollider2D>();
-		box.isTrigger = true;
 		box.size = new Vector2(width, height);
 		return box;
 	}
@@ -81,7 +80,6 @@ public static partial class HuntViews
 	{
 		go.layer = LayerMask.NameToLayer(layer);
 		CircleCollider2D circle = go.AddComponent<CircleCollider2D>();
-		circle.isTrigger = true;
 		circle.radius = radius;
 		return circle;
 	}
@@ -113,11 +111,9 @@ public static partial class HuntViews
 		return renderer;
 	}
 
-	static ParticleSystem[] Particles(GameObject parent, int count)
+	static void Particles(GameObject parent, int count)
 	{
-		ParticleSystem[] systems = new ParticleSystem[count];
-		for (int i = 0; i < count; i++) systems[i] = Add<ParticleSystem>("Particles" + i, parent.transform);
-		return systems;
+		for (int i = 0; i < count; i++) Add<ParticleSystem>("Particles" + i, parent.transform);
 	}
 
 	// ---- ship ----
@@ -135,7 +131,6 @@ public static partial class HuntViews
 		ship.rope = Node("Rope", t, -0.6f, 0.05f).transform;
 		ship.projectileSpawnPoint = Node("ProjectileSpawnPoint", t, 0f, 0.3f).transform;
 		ship.powerupParticles = Node("PowerupParticles", t);
-		Particles(ship.powerupParticles, 1);
 		ship.waveSprite = Add<SpriteRenderer>("Wave", t, 0f, -0.2f);
 		// Hull and mast: 0.7 wide (shipWidth), from 0.4 below to 0.6 above the waterline.
 		ship.hurtbox = Box(Node("Hurtbox", t, 0f, 0.1f), 0.7f, 1f, "Default");
@@ -238,7 +233,6 @@ public static partial class HuntViews
 		MonsterEyeController eye = Add<MonsterEyeController>("Eye", null);
 		eye.hurtBox = Circle(eye.gameObject, 0.35f);
 		eye.openEye = Node("OpenEye", eye.transform);
-		eye.openEyeBg = Add<SpriteRenderer>("OpenEyeBg", eye.openEye.transform);
 		eye.pupil = Mesh("Pupil", eye.openEye.transform, Color.white);
 		eye.closedEye = Node("ClosedEye", eye.transform);
 		eye.closedEye.SetActive(false);
@@ -314,7 +308,6 @@ public static partial class HuntViews
 	static GameObject BuildDebris()
 	{
 		DebrisController debris = Add<DebrisController>("Debris", null);
-		debris.debrisColliderListener = Add<DebrisColliderListener>("Collider", debris.transform);
 		// Plays each time the pooled piece is enabled.
 		ViewKit.Animator(debris.gameObject, ViewKit.Clip("appear", 0.8f, 0.75f, "OnAppearDone"));
 		return debris.gameObject;
@@ -337,7 +330,6 @@ public static partial class HuntViews
 		DamageFlyupController flyup = Add<DamageFlyupController>("DamageFlyup", null);
 		flyup.gameObject.AddComponent<RectTransform>();
 		flyup.quantityLabel = ViewKit.Text("QuantityLabel", flyup.transform);
-		flyup.quantityLabel.color = Color.white;
 		flyup.stormDamageColor = new Color(0.5f, 0.8f, 1f);
 		flyup.criticalHitColor = new Color(1f, 0.8f, 0.1f);
 		return flyup.gameObject;

@@ -27,7 +27,6 @@ public static partial class HuntViews
 	static void BuildMinigame()
 	{
 		Camera camera = Add<Camera>("MainCamera", null);
-		camera.orthographic = true;
 		camera.transform.position = new Vector3(0, 0, -10);
 
 		// Logic
@@ -35,21 +34,9 @@ public static partial class HuntViews
 		Transform lt = logic.transform;
 		logic.objectPoolManager = Add<ObjectPoolManager>("ObjectPoolManager", lt);
 		logic.timeManager = Add<TimeManager>("TimeManager", lt);
-		logic.debugManager = Add<DebugManager>("DebugManager", lt);
 		logic.tintManager = Add<TintManager>("TintManager", lt);
-		logic.audioManager = Add<AudioManager>("AudioManager", lt);
-		logic.audioManager.audioConfig = Resources.Load<AudioConfig>("AudioConfig");
-		logic.musicController = Add<MusicController>("MusicController", lt);
-		logic.musicController.gameObject.AddComponent<AudioSource>();
-		logic.musicController.musicList = new List<MusicController.MusicGroup>();
-		foreach (MusicController.MusicType type in Enum.GetValues(typeof(MusicController.MusicType)))
-		{
-			MusicController.MusicGroup group = new MusicController.MusicGroup();
-			group.musicType = type;
-			group.audioClip = new AudioClip();
-			group.audioClip.name = "hunt_music_" + type;
-			logic.musicController.musicList.Add(group);
-		}
+		logic.audioManager = ViewKit.Audio(lt);
+		logic.musicController = ViewKit.Music("MusicController", lt, "hunt_music_");
 		logic.rotationController = Add<RotationController>("RotationController", lt);
 
 		MinigameController minigame = Add<MinigameController>("MinigameController", lt);
@@ -205,8 +192,7 @@ public static partial class HuntViews
 		HpBarController hpBar = ViewKit.Image("HpBar", canvas).gameObject.AddComponent<HpBarController>();
 		Rect(hpBar, 0, -860, 600, 80);
 		ShipHpProgression progression = Resources.Load<ShipHpProgression>("ShipHpProgression");
-		int maxHp = 3;
-		if (progression != null) maxHp = Math.Max(maxHp, progression.baseHp + (progression.additionalHpGoldCost == null ? 0 : progression.additionalHpGoldCost.Count));
+		int maxHp = progression.baseHp + progression.additionalHpGoldCost.Count;
 		hpBar.groups = new List<ShieldGroupController>();
 		for (int hp = 1; hp <= maxHp; hp++)
 		{

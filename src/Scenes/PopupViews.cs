@@ -150,9 +150,9 @@ public static class PopupViews
 		popup.animatorListener = popup.GetComponent<AnimatorListener>();
 		Transform root = popup.transform;
 		ViewKit.Label("Title", root, "ui_settings_title");
-		popup.musicToggle = ViewKit.Toggle("MusicToggle", root, true, isOn => popup.OnMusicToggle());
+		popup.musicToggle = ViewKit.Toggle("MusicToggle", root, isOn => popup.OnMusicToggle());
 		ViewKit.Label("Label", popup.musicToggle.transform, "ui_settings_music");
-		popup.soundToggle = ViewKit.Toggle("SoundToggle", root, true, isOn => popup.OnSoundToggle());
+		popup.soundToggle = ViewKit.Toggle("SoundToggle", root, isOn => popup.OnSoundToggle());
 		ViewKit.Label("Label", popup.soundToggle.transform, "ui_settings_sound");
 		popup.sensitivitySlider = ViewKit.Image("SensitivitySlider", root).gameObject.AddComponent<Slider>();
 		ViewKit.Label("Label", popup.sensitivitySlider.transform, "ui_settings_sensitivity");
@@ -261,8 +261,8 @@ public static class PopupViews
 		popup.nextMonsterButton = Button("KeepHuntingButton", root, popup.OnKeepHuntingButton, null);
 		popup.nextMonsterLabel = ViewKit.Label("Label", popup.nextMonsterButton.transform, "ui_rewards_next_monster");
 		popup.continueButton = popup.nextMonsterButton;
-		popup.increaseButton = Button("HarderMonsterButton", root, popup.OnIncreaseLevelButton, null);
-		popup.harderMonsterLabel = ViewKit.Label("Label", popup.increaseButton.transform, "ui_rewards_harder_monster");
+		Button harderMonsterButton = Button("HarderMonsterButton", root, popup.OnIncreaseLevelButton, null);
+		popup.harderMonsterLabel = ViewKit.Label("Label", harderMonsterButton.transform, "ui_rewards_harder_monster");
 		Button("BackToTownButton", root, popup.OnBackToTownButton, "ui_rewards_back_to_town");
 	}
 
@@ -340,7 +340,7 @@ public static class PopupViews
 	{
 		Button button = ViewKit.Button(name, parent);
 		BlessingButtonController blessing = button.gameObject.AddComponent<BlessingButtonController>();
-		blessing.icon = (Image)button.targetGraphic;
+		blessing.icon = button.GetComponent<Image>();
 		blessing.icon.sprite = new Sprite();
 		blessing.selectedSprite = new Sprite();
 		button.onClick.AddListener(blessing.OnButtonClick);

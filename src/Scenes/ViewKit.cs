@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.Events;
@@ -32,11 +33,10 @@ public static class ViewKit
 		return image;
 	}
 
-	public static Text Text(string name, Transform parent, string text = "")
+	public static Text Text(string name, Transform parent)
 	{
 		Text label = Add<Text>(name, parent);
 		label.gameObject.AddComponent<RectTransform>();
-		label.text = text;
 		return label;
 	}
 
@@ -52,22 +52,45 @@ public static class ViewKit
 	{
 		Image image = Image(name, parent);
 		Button button = image.gameObject.AddComponent<Button>();
-		button.targetGraphic = image;
 		if (onClick != null) button.onClick.AddListener(onClick);
 		return button;
 	}
 
-	public static Toggle Toggle(string name, Transform parent, bool isOn, UnityAction<bool> onValueChanged = null)
+	public static Toggle Toggle(string name, Transform parent, UnityAction<bool> onValueChanged)
 	{
 		Toggle toggle = Image(name, parent).gameObject.AddComponent<Toggle>();
-		toggle.isOn = isOn;
-		if (onValueChanged != null) toggle.onValueChanged.AddListener(onValueChanged);
+		toggle.isOn = true;
+		toggle.onValueChanged.AddListener(onValueChanged);
 		return toggle;
 	}
 
-	public static EventSystem EventSystem(Transform parent = null)
+	public static EventSystem EventSystem()
 	{
-		return Add<EventSystem>("EventSystem", parent);
+		return Add<EventSystem>("EventSystem");
+	}
+
+	public static AudioManager Audio(Transform parent = null)
+	{
+		AudioManager audio = Add<AudioManager>("AudioManager", parent);
+		audio.audioConfig = Resources.Load<AudioConfig>("AudioConfig");
+		return audio;
+	}
+
+	/// <summary>A MusicController with its AudioSource and a blank clip per MusicType, named clipPrefix + type.</summary>
+	public static MusicController Music(string name, Transform parent, string clipPrefix)
+	{
+		MusicController music = Add<MusicController>(name, parent);
+		music.gameObject.AddComponent<AudioSource>();
+		music.musicList = new List<MusicController.MusicGroup>();
+		foreach (MusicController.MusicType type in Enum.GetValues(typeof(MusicController.MusicType)))
+		{
+			MusicController.MusicGroup group = new MusicController.MusicGroup();
+			group.audioClip = new AudioClip();
+			group.audioClip.name = clipPrefix + type;
+			group.musicType = type;
+			music.musicList.Add(group);
+		}
+		return music;
 	}
 
 	public static AnimationClip Clip(string name, float length, params object[] timesAndFunctions)
