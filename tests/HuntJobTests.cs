@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -116,6 +117,11 @@ public class HuntJobTests : TestGame, IDisposable
 		Assert.Contains("[HomeScene]", recap);
 		Assert.Contains("You are back home with your loot.", recap);
 		Assert.DoesNotContain("(DoubleLootButton)", recap);
+		// The bar shows the totals from before the hunt, then counts up to the saved ones while the recap is in.
+		Assert.Contains("GoldLabel: 0\n", recap);
+		seen.Clear();
+		WaitFor("GoldLabel: 40", 5);
+		Assert.Contains(seen, screen => Regex.IsMatch(screen, "GoldLabel: [1-3]?[1-9]\n"));
 		Play("wait 2", "click ContinueButton", "wait 2");
 		Assert.DoesNotContain("[RecapPopupScene]", Screen());
 		Assert.Contains("(PlayButton)", Screen());

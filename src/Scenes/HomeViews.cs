@@ -30,6 +30,14 @@ public static class HomeViews
 
 	static void BuildHome()
 	{
+		// The bar is set up before the Home controller, so that its Start runs first and the
+		// values Home forces for the recap stand.
+		Transform canvas = ViewKit.Add<Canvas>("Canvas").transform;
+		CurrencyBarController bar = ViewKit.Image("CurrencyBar", canvas).gameObject.AddComponent<CurrencyBarController>();
+		((RectTransform)bar.transform).anchoredPosition = new Vector2(0, 860);
+		bar.goldLabel = ViewKit.Text("GoldLabel", bar.transform);
+		bar.pearlsLabel = ViewKit.Text("PearlsLabel", bar.transform);
+		bar.embersLabel = ViewKit.Text("EmbersLabel", bar.transform);
 		HomeController home = ViewKit.Add<HomeController>("Home");
 		ViewKit.Animator(home.gameObject,
 			ViewKit.Clip("intro", 1f, 0.5f, "StartMusic"),
@@ -48,7 +56,6 @@ public static class HomeViews
 
 		home.musicController = ViewKit.Music("Music", null, "music_");
 
-		Transform canvas = ViewKit.Add<Canvas>("Canvas").transform;
 		home.titleImage = ViewKit.Image("TitleImage", canvas);
 		home.trophy1 = ViewKit.Image("Trophy1", canvas).gameObject;
 		home.trophy2 = ViewKit.Image("Trophy2", canvas).gameObject;
@@ -65,11 +72,6 @@ public static class HomeViews
 		home.storeButton = Button("StoreButton", canvas, home.OnStoreButton, 440, 700, "ui_home_store");
 		home.gameCenterButton = Button("GameCenterButton", canvas, home.OnGameCenterButton, -440, 700, "ui_home_social");
 
-		CurrencyBarController bar = ViewKit.Image("CurrencyBar", canvas).gameObject.AddComponent<CurrencyBarController>();
-		((RectTransform)bar.transform).anchoredPosition = new Vector2(0, 860);
-		bar.goldLabel = ViewKit.Text("GoldLabel", bar.transform);
-		bar.pearlsLabel = ViewKit.Text("PearlsLabel", bar.transform);
-		bar.embersLabel = ViewKit.Text("EmbersLabel", bar.transform);
 		home.currencyBar = bar;
 		home.currencyBarTransform = (RectTransform)bar.transform;
 
