@@ -379,6 +379,22 @@ public class HuntJobTests : TestGame, IDisposable
 		Assert.Equal(slow, maxSpeed <= 0.6f + 0.01f);
 	}
 
+	/// <summary>Map 1 opens on a monster that escapes the ship's range, map 2 on one that mirrors the ship.</summary>
+	[Theory]
+	[InlineData("Map1Button", "EscapeMonster(Clone)")]
+	[InlineData("Map2Button", "MirrorMonster(Clone)")]
+	public void EscapeAndMirrorMonsters_KeepAwayFromOrMirrorTheShip(string map, string monsterName)
+	{
+		StartHome(0, seed: () => { Save.SetMaxMonsterKilledLevel(5, 0); Save.SetMaxMonsterKilledLevel(5, 1); });
+		Play("click PlayButton", "wait 1", "click " + map, "click HuntButton", "wait 1", "click HuntButton");
+		WaitFor("[MinigameScene]", 30);
+		Play("wait 4", "hold left 0.5", "wait 2");
+		float ship = Ship().position.x, monster = Find<MonsterController>(monsterName).headPosition.x;
+		Assert.True(ship < -0.5f);
+		if (monsterName.StartsWith("Escape")) Assert.True(Math.Abs(monster - ship) > Ship().range);
+		else Assert.True(Math.Abs(monster + ship) < 0.1f);
+	}
+
 	/// <summary>Crew members standing on the Home ship.</summary>
 	static int CrewOnBoard()
 	{

@@ -37,7 +37,9 @@ public static partial class HuntViews
 			int index = i;
 			Engine.RegisterPrefab("Scenery/" + Sceneries[i], () => BuildScenery(index));
 		}
-		Engine.RegisterPrefab("Monster", BuildMonster);
+		Engine.RegisterPrefab("Monster", () => BuildMonster<ChaseMovementBehavior>("Monster"));
+		Engine.RegisterPrefab("EscapeMonster", () => BuildMonster<EscapeMovementBehavior>("EscapeMonster"));
+		Engine.RegisterPrefab("MirrorMonster", () => BuildMonster<MirrorMovementBehavior>("MirrorMonster"));
 		Engine.RegisterPrefab("MonsterHead", BuildMonsterHead);
 		Engine.RegisterPrefab("EyePositions", BuildEyePositions);
 		Engine.RegisterPrefab("Hunt/Eye", BuildEye);
@@ -180,9 +182,10 @@ public static partial class HuntViews
 
 	// ---- monster ----
 
-	static GameObject BuildMonster()
+	/// <summary>The monster, moving with the movement behaviour T.</summary>
+	static GameObject BuildMonster<T>(string name) where T : MonsterMovementBehavior
 	{
-		MonsterController monster = Add<MonsterController>("Monster", null);
+		MonsterController monster = Add<MonsterController>(name, null);
 		Transform t = monster.transform;
 		MonsterBaseConfig config = new MonsterBaseConfig();
 		config.maxAccel = 3f;
@@ -193,7 +196,7 @@ public static partial class HuntViews
 		config.attackXDeviation = 0.25f;
 		config.fishEnemyWeight = 2f;
 		monster.gameObject.AddComponent<MonsterConfig>().baseConfig = config;
-		monster.gameObject.AddComponent<ChaseMovementBehavior>();
+		monster.gameObject.AddComponent<T>();
 
 		monster.headTransform = Node("Head", t).transform;
 		monster.headContainer = Node("HeadContainer", monster.headTransform, 0f, 0.5f).transform;
