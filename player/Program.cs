@@ -108,7 +108,7 @@ public static class Program
 				Toggle toggle = go.GetComponent<Toggle>();
 				Selectable button = (Selectable)go.GetComponent<Button>() ?? toggle;
 				if (button == null && text == null && go.GetComponent<Image>() != null) output.WriteLine("  <" + go.name + ">");
-				if (button != null) output.WriteLine("  (" + go.name + (toggle != null ? (toggle.isOn ? ", on" : ", off") : "") + (button.interactable && button.enabled ? "" : ", disabled") + ")");
+				if (button != null) output.WriteLine("  (" + go.name + (toggle != null ? (toggle.isOn ? ", on" : ", off") : "") + (button.interactable && button.enabled && !Engine.Covered(go) ? "" : ", disabled") + ")");
 			}
 		}
 		return output.ToString();

@@ -158,7 +158,7 @@ namespace UnityEngine
 		public static bool Click(GameObject go)
 		{
 			EventSystem es = EventSystem.current;
-			if (go == null || es == null || !es.enabled || !go.activeInHierarchy) return false;
+			if (go == null || es == null || !es.enabled || !go.activeInHierarchy || Covered(go)) return false;
 			Button b = go.GetComponent<Button>();
 			if (b != null)
 			{
@@ -173,6 +173,31 @@ namespace UnityEngine
 				tg.isOn = !tg.isOn;
 				return true;
 			}
+			return false;
+		}
+
+		/// <summary>
+		/// True when the tap on the object lands on another graphic, as the UI raycaster decides: an
+		/// active raycast-target graphic stretched over the object's canvas and drawn after it.
+		/// </summary>
+		public static bool Covered(GameObject go)
+		{
+			Transform canvas = go.transform;
+			while (canvas != null && canvas.GetComponent<Canvas>() == null) canvas = canvas.parent;
+			bool drawnAfter = false;
+			return canvas != null && Covers(canvas, go.transform, ref drawnAfter);
+		}
+
+		// Depth first, in drawing order; the object's own children pass their taps on to it.
+		static bool Covers(Transform node, Transform target, ref bool drawnAfter)
+		{
+			if (node == target) { drawnAfter = true; return false; }
+			if (!node.gameObject.activeInHierarchy) return false;
+			Graphic g = node.GetComponent<Graphic>();
+			if (drawnAfter && g != null && g.enabled && g.raycastTarget && node is RectTransform r
+				&& r.anchorMin.Equals(Vector2.zero) && r.anchorMax.Equals(Vector2.one)) return true;
+			foreach (Transform child in node.children)
+				if (Covers(child, target, ref drawnAfter)) return true;
 			return false;
 		}
 

@@ -237,6 +237,7 @@ namespace UnityEngine
 	public class RectTransform : Transform
 	{
 		[SerializeField] Vector2 m_SizeDelta = new Vector2(100, 100);
+		[SerializeField] Vector2 m_AnchorMin = new Vector2(0.5f, 0.5f), m_AnchorMax = new Vector2(0.5f, 0.5f);
 
 		public Vector2 anchoredPosition
 		{
@@ -244,6 +245,8 @@ namespace UnityEngine
 			set { m_LocalPosition = new Vector3(value.x, value.y, m_LocalPosition.z); }
 		}
 		public Vector2 sizeDelta { get { return m_SizeDelta; } set { m_SizeDelta = value; } }
+		public Vector2 anchorMin { get { return m_AnchorMin; } set { m_AnchorMin = value; } }
+		public Vector2 anchorMax { get { return m_AnchorMax; } set { m_AnchorMax = value; } }
 	}
 
 	// ---- coroutines ----

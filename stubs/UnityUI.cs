@@ -73,7 +73,9 @@ namespace UnityEngine.UI
 	public abstract class Graphic : MonoBehaviour
 	{
 		[SerializeField] Color m_Color = Color.white;
+		[SerializeField] bool m_RaycastTarget = true;
 		public virtual Color color { get { return m_Color; } set { m_Color = value; } }
+		public bool raycastTarget { get { return m_RaycastTarget; } }
 	}
 
 	public class Image : Graphic

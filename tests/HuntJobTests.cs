@@ -338,6 +338,25 @@ public class HuntJobTests : TestGame, IDisposable
 		Assert.Equal(3, Save.playerPearls);
 	}
 
+	[Fact]
+	public void TapBlockerUnderTheRewardsPopup_RefusesTheHuntsButtonsUntilTheNextRound()
+	{
+		StartHome(0);
+		Hunt();
+		WaitFor("[RewardsPopupScene]", 40);
+		Play("wait 1.5");
+		int hp = Ship().currentHp;
+		Assert.Contains("(QuitButton, disabled)", Screen());
+		Play("click QuitButton", "wait 1.5", "click OkButton");
+		Assert.DoesNotContain("[QuitMinigamePopup]", Screen());
+
+		Play("click KeepHuntingButton");
+		WaitFor("LevelLabel: 2", 10);
+		Assert.Equal(hp, Ship().currentHp);
+		Play("wait 2", "click QuitButton");
+		WaitFor("[QuitMinigamePopup]", 5);
+	}
+
 	/// <summary>A critical hit needs more throws than the first monster takes, so that case fights the harder one.</summary>
 	[Theory]
 	[InlineData(3, "", false, "QuantityLabel: 24")]

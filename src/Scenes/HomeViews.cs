@@ -78,7 +78,7 @@ public static class HomeViews
 		home.popupFadeScreenImage = ViewKit.Image("PopupFadeScreen", canvas);
 		home.popupFadeScreenImage.gameObject.SetActive(false);
 		home.tapToContinueButton = Button("TapToContinueButton", canvas, home.TriggerFadeToBlack, 0, 0, "ui_home_tap_to_continue");
-		home.touchBlocker = ViewKit.Image("TouchBlocker", canvas).gameObject;
+		home.touchBlocker = ViewKit.FullScreen("TouchBlocker", canvas).gameObject;
 		home.fadeScreenImage = ViewKit.Image("FadeScreen", canvas);
 		ViewKit.EventSystem();
 	}

@@ -154,7 +154,7 @@ public static partial class HuntViews
 		tutorialBubbles.gameObject.SetActive(false);
 		scene.tutorialTextBubbles = tutorialBubbles;
 
-		minigame.tapBlocker = Rect(ViewKit.Image("TapBlocker", ct), 0, 0, 1080, 1920).gameObject;
+		minigame.tapBlocker = ViewKit.FullScreen("TapBlocker", ct).gameObject;
 		minigame.fadeScreenImage = ViewKit.Image("FadeScreen", ct);
 		Rect(minigame.fadeScreenImage, 0, 0, 1080, 1920);
 

@@ -173,6 +173,7 @@ public static class PopupViews
 		popup.myAnimator = popup.GetComponent<Animator>();
 		popup.animatorListener = popup.GetComponent<AnimatorListener>();
 		Transform root = popup.transform;
+		popup.gameObject.AddComponent<Canvas>();
 		ViewKit.Label("Title", root, "ui_store_title");
 		// One bundle per BundleConfig entry, its buy button showing the price.
 		List<StoreBundle> bundles = Resources.Load<BundleConfig>("BundleConfig").bundles;
@@ -186,7 +187,7 @@ public static class PopupViews
 			bundle.priceLabel = ViewKit.Text("Price", Button("Buy" + (i + 1) + "Button", bundle.transform, bundle.OnBuyButton, null).transform);
 		}
 		Button("ExitButton", root, popup.OnExitButton, null);
-		popup.tapBlocker = ViewKit.Image("TapBlocker", root).gameObject;
+		popup.tapBlocker = ViewKit.FullScreen("TapBlocker", root).gameObject;
 	}
 
 	static void BuildQuitGame()

@@ -33,6 +33,16 @@ public static class ViewKit
 		return image;
 	}
 
+	/// <summary>An image stretched over its canvas, as the full-screen tap blockers are.</summary>
+	public static Image FullScreen(string name, Transform parent)
+	{
+		Image image = Image(name, parent);
+		RectTransform rect = (RectTransform)image.transform;
+		rect.anchorMin = Vector2.zero;
+		rect.anchorMax = Vector2.one;
+		return image;
+	}
+
 	public static Text Text(string name, Transform parent)
 	{
 		Text label = Add<Text>(name, parent);
