@@ -140,7 +140,8 @@ public class AudioManager : MonoBehaviour
 			}
 		}
 
-		shipMoveAudioSource.Stop();
+		if (group == shipMoveAudioGroup)
+			shipMoveAudioSource.Stop();
 	}
 
 	/// <summary>

@@ -20,6 +20,6 @@ public class BlessingsConfig : ScriptableObject
 	public float criticalHitDamageFactor = 1.5f;
 
 	[Header("Storm")]
-	[Range(0.0f, 1.0f)]
+	[Range(0.0f, 10.0f)]
 	public float stormHitPeriod = 5f;
 }

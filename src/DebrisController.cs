@@ -65,7 +65,7 @@ public class DebrisController : MonoBehaviour
 		if (closeToShip && isLeftFromShip && ship.currentSpeed <= currentSpeed) {
 			currentSpeed = -driftAwaySpeed;
 			float posX = Mathf.Clamp (myTransform.position.x, ship.position.x - maxShipDistance, ship.position.x - minShipDistance);
-			myTransform.position = new Vector3 (posX, myTransform.position.y, myTransform.position.y);
+			myTransform.position = new Vector3 (posX, myTransform.position.y, myTransform.position.z);
 			if (state == DebrisState.Active) {
 				// Debris still in its appear animation does not slow the ship.
 				ship.SetSpeedFactor (shipSpeedFactor, true);
@@ -73,7 +73,7 @@ public class DebrisController : MonoBehaviour
 		} else if (closeToShip && !isLeftFromShip && ship.currentSpeed >= currentSpeed) {
 			currentSpeed = driftAwaySpeed;
 			float posX = Mathf.Clamp (myTransform.position.x, ship.position.x + minShipDistance, ship.position.x + maxShipDistance);
-			myTransform.position = new Vector3 (posX, myTransform.position.y, myTransform.position.y);
+			myTransform.position = new Vector3 (posX, myTransform.position.y, myTransform.position.z);
 			if (state == DebrisState.Active) {
 				ship.SetSpeedFactor (shipSpeedFactor, false);
 			}
@@ -84,7 +84,7 @@ public class DebrisController : MonoBehaviour
 			currentSpeed = Mathf.Clamp (currentSpeed, -driftAwaySpeed, driftAwaySpeed);
 			float offset = currentSpeed * Time.deltaTime;
 			float posX = myTransform.position.x + offset;
-			myTransform.position = new Vector3 (posX, myTransform.position.y, myTransform.position.y);
+			myTransform.position = new Vector3 (posX, myTransform.position.y, myTransform.position.z);
 		}
 
 		// Once the debris moves more than maxShipDistance past either edge of the ocean, the owner

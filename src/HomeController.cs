@@ -612,10 +612,16 @@ public class HomeController : MonoBehaviour
 
 	private IEnumerator ShowRewardedVideoCoroutine()
 	{
-		// Waits for an ad with no timeout, so the screen stays black until the ad manager reports
-		// one ready.
+		// Waits for an ad at most MAX_TIME_TO_WAIT_FOR_AD seconds; with none ready by then (offline,
+		// or no ad to show) the minigame loads without the video.
+		float giveUpTime = Time.realtimeSinceStartup + Singleton<MangoAdsManager>.instance.MAX_TIME_TO_WAIT_FOR_AD;
 		while(!Singleton<MangoAdsManager>.instance.IsRewardedVideoReady())
 		{
+			if (Time.realtimeSinceStartup >= giveUpTime)
+			{
+				UnityEngine.SceneManagement.SceneManager.LoadScene("MinigameScene");
+				yield break;
+			}
 			yield return null;
 		}
 

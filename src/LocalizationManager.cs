@@ -104,7 +104,9 @@ public class LocalizationManager : Singleton<LocalizationManager> {
 		string[] lines = sourceAsset.text.Split('\n');
 
 		foreach (string line in lines) {
-			int split = line.IndexOf('\t');
+			// The tab is found on the line without its leading white space, as the key is cut from
+			// the trimmed line.
+			int split = line.TrimStart().IndexOf('\t');
 			// A line needs a tab after at least one character; text after the first tab is the
 			// value. A duplicate key throws from Dictionary.Add.
 			if (split > 0) {

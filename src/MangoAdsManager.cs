@@ -15,6 +15,11 @@ public class MangoAdsManager : Singleton<MangoAdsManager>
 	/// </summary>
 	public float MIN_TIME_TO_FORCE_VIDEO = 120f;
 
+	/// <summary>
+	/// Seconds of real time a caller waits for an ad to load before it goes on without the ad.
+	/// </summary>
+	public float MAX_TIME_TO_WAIT_FOR_AD = 10f;
+
 	string CROSS_PROMO_TAG = "app-launch";
 	string REWARDED_VIDEO_TAG = "rewarded";
 	string VIDEO_TAG = "video";

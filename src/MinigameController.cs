@@ -627,17 +627,20 @@ public class MinigameController : MonoBehaviour {
                 // This is where we call video just after losing a battle
                 // A rewarded video is shown if the player revived during this battle
                 if (dm.didRevive) {
-                    // These waits have no timeout. If the ad never loads, this coroutine keeps
-                    // waiting.
-                    while (!Singleton<MangoAdsManager>.instance.IsRewardedVideoReady()) {
+                    // These waits give up after MAX_TIME_TO_WAIT_FOR_AD seconds; an ad that has not
+                    // loaded by then (offline, or no ad to show) is skipped.
+                    float giveUpTime = Time.realtimeSinceStartup + Singleton<MangoAdsManager>.instance.MAX_TIME_TO_WAIT_FOR_AD;
+                    while (!Singleton<MangoAdsManager>.instance.IsRewardedVideoReady() && Time.realtimeSinceStartup < giveUpTime) {
                         yield return null;
                     }
-                    bool isWaiting = true;
-                    logicReferences.musicController.FadeOut(0.3f, null);
-                    logicReferences.audioManager.RefreshSoundEnabled(false);
-                    Singleton<MangoAdsManager>.instance.ShowRewardVideo((r) => {
-                        isWaiting = false;
-                    });
+                    bool isWaiting = Singleton<MangoAdsManager>.instance.IsRewardedVideoReady();
+                    if (isWaiting) {
+                        logicReferences.musicController.FadeOut(0.3f, null);
+                        logicReferences.audioManager.RefreshSoundEnabled(false);
+                        Singleton<MangoAdsManager>.instance.ShowRewardVideo((r) => {
+                            isWaiting = false;
+                        });
+                    }
                     while (isWaiting) {
                         yield return null;
                     }
@@ -646,17 +649,20 @@ public class MinigameController : MonoBehaviour {
                 // Otherwise, if the player is eligible, show a full screen video.
                 else if( canShowVideo ) {
 
-                    while (!Singleton<MangoAdsManager>.instance.IsVideoReady()) {
+                    float giveUpTime = Time.realtimeSinceStartup + Singleton<MangoAdsManager>.instance.MAX_TIME_TO_WAIT_FOR_AD;
+                    while (!Singleton<MangoAdsManager>.instance.IsVideoReady() && Time.realtimeSinceStartup < giveUpTime) {
                         
                         yield return null;
                     }
 
-                    bool wasVideoSeen = false;
-                    logicReferences.musicController.FadeOut(0.3f, null);
-                    logicReferences.audioManager.RefreshSoundEnabled(false);
-                    Singleton<MangoAdsManager>.instance.ShowVideo(() => {
-                        wasVideoSeen = true;
-                    });
+                    bool wasVideoSeen = !Singleton<MangoAdsManager>.instance.IsVideoReady();
+                    if (!wasVideoSeen) {
+                        logicReferences.musicController.FadeOut(0.3f, null);
+                        logicReferences.audioManager.RefreshSoundEnabled(false);
+                        Singleton<MangoAdsManager>.instance.ShowVideo(() => {
+                            wasVideoSeen = true;
+                        });
+                    }
 
                     while (!wasVideoSeen) {
                         yield return null;
@@ -717,18 +723,21 @@ public class MinigameController : MonoBehaviour {
 
         if (showVideo) {
 
-            while (!Singleton<MangoAdsManager>.instance.IsVideoReady()) {
-                // Will wait till video is loaded
+            float giveUpTime = Time.realtimeSinceStartup + Singleton<MangoAdsManager>.instance.MAX_TIME_TO_WAIT_FOR_AD;
+            while (!Singleton<MangoAdsManager>.instance.IsVideoReady() && Time.realtimeSinceStartup < giveUpTime) {
+                // Will wait till video is loaded, or give up on it
 
                 yield return null;
             }
 
-            bool wasVideoSeen = false;
-            logicReferences.musicController.FadeOut(0.3f, null);
-            logicReferences.audioManager.RefreshSoundEnabled(false);
-            Singleton<MangoAdsManager>.instance.ShowVideo(() => {
-                wasVideoSeen = true;
-            });
+            bool wasVideoSeen = !Singleton<MangoAdsManager>.instance.IsVideoReady();
+            if (!wasVideoSeen) {
+                logicReferences.musicController.FadeOut(0.3f, null);
+                logicReferences.audioManager.RefreshSoundEnabled(false);
+                Singleton<MangoAdsManager>.instance.ShowVideo(() => {
+                    wasVideoSeen = true;
+                });
+            }
 
             while (!wasVideoSeen) {
                 yield return null;
@@ -907,18 +916,21 @@ public class MinigameController : MonoBehaviour {
 
         if (showVideo) {
 
-            while (!Singleton<MangoAdsManager>.instance.IsVideoReady()) {
-                // Will wait till video is loaded
+            float giveUpTime = Time.realtimeSinceStartup + Singleton<MangoAdsManager>.instance.MAX_TIME_TO_WAIT_FOR_AD;
+            while (!Singleton<MangoAdsManager>.instance.IsVideoReady() && Time.realtimeSinceStartup < giveUpTime) {
+                // Will wait till video is loaded, or give up on it
 
                 yield return null;
             }
 
-            bool wasVideoSeen = false;
-            logicReferences.musicController.FadeOut(0.3f, null);
-            logicReferences.audioManager.RefreshSoundEnabled(false);
-            Singleton<MangoAdsManager>.instance.ShowVideo(() => {
-                wasVideoSeen = true;
-            });
+            bool wasVideoSeen = !Singleton<MangoAdsManager>.instance.IsVideoReady();
+            if (!wasVideoSeen) {
+                logicReferences.musicController.FadeOut(0.3f, null);
+                logicReferences.audioManager.RefreshSoundEnabled(false);
+                Singleton<MangoAdsManager>.instance.ShowVideo(() => {
+                    wasVideoSeen = true;
+                });
+            }
 
             while (!wasVideoSeen) {
                 yield return null;
@@ -928,19 +940,22 @@ public class MinigameController : MonoBehaviour {
 
         } else if (dm.didRevive) {
 
-            while (!Singleton<MangoAdsManager>.instance.IsRewardedVideoReady()) {
-                // Will wait till video is loaded
+            float giveUpTime = Time.realtimeSinceStartup + Singleton<MangoAdsManager>.instance.MAX_TIME_TO_WAIT_FOR_AD;
+            while (!Singleton<MangoAdsManager>.instance.IsRewardedVideoReady() && Time.realtimeSinceStartup < giveUpTime) {
+                // Will wait till video is loaded, or give up on it
 
                 yield return null;
             }
 
-            bool ready = false;
-            logicReferences.musicController.FadeOut(0.3f, null);
-            logicReferences.audioManager.RefreshSoundEnabled(false);
-            Singleton<MangoAdsManager>.instance.ShowRewardVideo((r) => {
+            bool ready = !Singleton<MangoAdsManager>.instance.IsRewardedVideoReady();
+            if (!ready) {
+                logicReferences.musicController.FadeOut(0.3f, null);
+                logicReferences.audioManager.RefreshSoundEnabled(false);
+                Singleton<MangoAdsManager>.instance.ShowRewardVideo((r) => {
 
-                ready = true;
-            });
+                    ready = true;
+                });
+            }
 
             while (!ready) {
 

@@ -303,7 +303,7 @@ public abstract class MonsterMovementBehavior : MonoBehaviour
 
 		// Frame-rate-independent smoothing, with movementSmoothing defined per 60 fps frame. The
 		// resulting step is then limited by maxAccel and maxSpeed.
-		float coefFloat = 1f - Mathf.Pow(1f - monsterBaseConfig.movementSmoothing, 1f / Time.deltaTime / 60f);
+		float coefFloat = Mathf.Pow(monsterBaseConfig.movementSmoothing, Time.deltaTime * 60f);
 
 		float newX = currentX * coefFloat + targetX * (1f - coefFloat);
 

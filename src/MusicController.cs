@@ -111,6 +111,8 @@ public class MusicController : MonoBehaviour
 
 		currentTweener = audioSource.DOFade(0f, duration).OnComplete(() => 
 		{
+			// Faded out, nothing is heard: a later Play of the same type starts it again.
+			currentMusic = null;
 			cb?.Invoke();
 		});
 	}

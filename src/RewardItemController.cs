@@ -114,7 +114,7 @@ public class RewardItemController : MonoBehaviour
             // Clamping stops the last step from overshooting, so the loop's equality test is
             // reached.
             currentValue = Mathf.Clamp(currentValue, minValue, maxValue);
-            valueLabel.text = currentValue.ToString();
+            valueLabel.text = $"x{currentValue}";
             yield return null;
         }
 

@@ -308,13 +308,13 @@ public class ShipController : MonoBehaviour {
 			frictionAccel = - this.realFrictionAccel * Time.deltaTime;
 			// Friction that would overshoot zero stops the ship instead of reversing it.
 			if (frictionAccel < -this._currentSpeed) {
-				this._currentSpeed = 0;
+				frictionAccel = -this._currentSpeed;
 			}
 		}
 		else if (this._currentSpeed < 0) {
 			frictionAccel = this.realFrictionAccel * Time.deltaTime;
 			if (frictionAccel > -this._currentSpeed) {
-				this._currentSpeed = 0;
+				frictionAccel = -this._currentSpeed;
 			}
 		}
 

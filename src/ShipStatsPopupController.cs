@@ -294,7 +294,9 @@ public class ShipStatsPopupController : MonoBehaviour {
 	/// </summary>
 	private void OnBlessingClicked(BlessingType blessingType) {
 
-		dm.audioManager.Play (AudioManager.AudioID.SFX_system);
+		if (dm.audioManager != null) {
+			dm.audioManager.Play (AudioManager.AudioID.SFX_system);
+		}
 		if (selectedBlessing != BlessingType.None) {
 			// The previous button is deselected first in both branches, so a swap never leaves two
 			// highlighted.

@@ -781,11 +781,12 @@ public class TentacleController : MonoBehaviour
     }
 
     /// <summary>
-    /// Has no busy check, so it can interrupt a running sequence; it sets isBusy and clears it
-    /// again itself.
+    /// Has no busy check, so it can interrupt a running sequence: that sequence is stopped first.
+    /// It sets isBusy and clears it again itself.
     /// </summary>
     public void PlayHide(Action cb)
     {
+        StopAllCoroutines();
         StartCoroutine(PlayHideCoroutine(cb));
     }
 

@@ -132,7 +132,7 @@ public class TentacleProjectileController : MonoBehaviour
         // it hit anything.
         if (myTransform.position.y < initialHeight - distanceToFloor) //explode
         {
-            DisposableSingleton<LogicReferences>.instance.audioManager.Play(AudioManager.AudioID.SFX_waterShield);
+            DisposableSingleton<LogicReferences>.instance.audioManager.Play(onExplodeSfx);
             if (isTint)
             {
                 DisposableSingleton<LogicReferences>.instance.tintManager.TintOcean(DisposableSingleton<SceneReferences>.instance.monster.baseConfig.tintDuration);

@@ -78,6 +78,6 @@ public class TutorialPopupController : MonoBehaviour {
 			model = dm;
 			SceneManager.LoadScene (nextSceneName, LoadSceneMode.Additive);
 		}
-		SceneManager.UnloadSceneAsync (name);
+		SceneManager.UnloadSceneAsync (sceneName);
 	}
 }

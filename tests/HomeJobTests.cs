@@ -381,6 +381,40 @@ public class HomeJobTests : TestGame
 		}
 	}
 
+	[Fact]
+	public void LocalizationReadsLinesWithLeadingWhiteSpace()
+	{
+		string shipped = Engine.resourcesFolder;
+		Engine.resourcesFolder = Path.Combine(Path.GetTempPath(), "hunt-test-resources-" + Guid.NewGuid().ToString("N"));
+		try
+		{
+			Directory.CreateDirectory(Path.Combine(Engine.resourcesFolder, "Localization"));
+			File.WriteAllText(Path.Combine(Engine.resourcesFolder, "Localization", "localization_english.txt"), "  ui_home_play\tPlay\n\tui_home_quit\n");
+			Engine.Reset(prefsFile);
+			Assert.Equal("Play", Singleton<LocalizationManager>.instance.GetString("ui_home_play"));
+			Assert.Equal("ui_home_quit", Singleton<LocalizationManager>.instance.GetString("ui_home_quit"));
+		}
+		finally
+		{
+			Directory.Delete(Engine.resourcesFolder, true);
+			Engine.resourcesFolder = shipped;
+		}
+	}
+
+	[Fact]
+	public void MusicPlayedAgainAfterItFadedOutIsHeard()
+	{
+		StartAtHome();
+		Play("wait 3");
+		MusicController music = Find<MusicController>("Music");
+		music.FadeOut(0.3f, null);
+		Play("wait 1");
+		Assert.Equal(0f, music.GetComponent<AudioSource>().volume);
+		music.Play(MusicController.MusicType.Primary);
+		Assert.Equal(music.mainVolume, music.GetComponent<AudioSource>().volume);
+		Assert.True(Playing("Music"));
+	}
+
 	[Theory]
 	[InlineData("2+4", 2, 4)]
 	[InlineData("3+3", 3, 3)]

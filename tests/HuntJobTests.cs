@@ -21,6 +21,7 @@ public class HuntJobTests : TestGame, IDisposable
 
 	public new void Dispose()
 	{
+		Engine.OnFrame -= TakeEveryRewardedVideo;
 		Console.SetOut(console);
 		base.Dispose();
 	}
@@ -221,16 +222,39 @@ public class HuntJobTests : TestGame, IDisposable
 		Assert.Equal(12, Save.playerGold);
 		Assert.Contains("Your ship was lost, but you kept part of the loot.", recap);
 		Assert.Contains("Value: x15", recap);
-		WaitFor("Value: 12", 5);
+		WaitFor("Value: x12", 5);
+	}
+
+	/// <summary>As on a device with no ad to show: every rewarded video that loads is used up before the game sees it.</summary>
+	static void TakeEveryRewardedVideo()
+	{
+		if (Tapdaq.AdManager.IsRewardedVideoReadyWithTag("rewarded")) Tapdaq.AdManager.ShowRewardVideo("rewarded");
 	}
 
 	[Fact]
-	public void Revive_GoesOnWithOneHp_OnlyOnce_AndTheRewardedVideoPlaysBeforeHome()
+	public void Blessing_WithoutAnAudioManagerOrAnAd_StillStartsTheHunt()
+	{
+		StartHome(0);
+		OpenShipStats();
+		Find<ShipStatsPopupController>("ShipStatsPopup").dm.audioManager = null;
+		Play("click StormButton");
+		Assert.Contains("BlessingName: Storm", Screen());
+		Engine.OnFrame += TakeEveryRewardedVideo;
+		Play("click HuntButton");
+		WaitFor("[MinigameScene]", 30);
+	}
+
+	/// <summary>Without an ad to show, the rewarded video the revive asks for is given up and Home opens.</summary>
+	[Theory]
+	[InlineData(true)]
+	[InlineData(false)]
+	public void Revive_GoesOnWithOneHp_OnlyOnce_AndTheRewardedVideoPlaysBeforeHome(bool adToShow)
 	{
 		StartHome(0);
 		Hunt();
 		AfterKill("HarderMonsterButton");
 		WaitFor("[RevivePopupScene]", 60);
+		if (!adToShow) Engine.OnFrame += TakeEveryRewardedVideo;
 		Play("wait 1.5", "click ReviveButton");
 		WaitFor("[MinigameScene]", 5);
 		Play("wait 2");
@@ -293,7 +317,7 @@ public class HuntJobTests : TestGame, IDisposable
 		Play("wait 2", "click DoubleLootButton");
 		seen.Clear();
 		Play("wait 1");
-		WaitFor("Value: 30", 5);
+		WaitFor("Value: x30", 5);
 		Assert.Contains("showing REWARD_AD", Log());
 		Assert.Equal(45, Save.playerGold);
 		Play("wait 5");
@@ -396,6 +420,27 @@ public class HuntJobTests : TestGame, IDisposable
 		// the monster prefab's top speed is 1.2; the blessing's factor is 0.5
 		Assert.True(maxSpeed > 0.1f);
 		Assert.Equal(slow, maxSpeed <= 0.6f + 0.01f);
+	}
+
+	/// <summary>The monster closes as much of the gap to its target in one 30 fps frame as in two 60 fps frames.</summary>
+	[Fact]
+	public void MonsterSmoothing_DoesNotDependOnTheFrameRate()
+	{
+		StartHome(0);
+		Hunt();
+		MonsterController monster = Find<MonsterController>("Monster(Clone)");
+		MonsterMovementBehavior movement = monster.GetComponent<MonsterMovementBehavior>();
+		float[] reached = new float[2];
+		for (int frames = 1; frames <= 2; frames++)
+		{
+			movement.SetPosition(new Vector3(0f, monster.headPosition.y, monster.headPosition.z));
+			movement.SetTargetX(1f);
+			Time.deltaTime = 1f / 30f / frames;
+			for (int f = 0; f < frames; f++) movement.UpdatePosition(1000f, 1000000f);
+			reached[frames - 1] = monster.headPosition.x;
+		}
+		Assert.Equal(0.19f, reached[0], 3);
+		Assert.Equal(reached[0], reached[1], 3);
 	}
 
 	/// <summary>Map 1 opens on a monster that escapes the ship's range, map 2 on one that mirrors the ship.</summary>

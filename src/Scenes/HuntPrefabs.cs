@@ -281,6 +281,7 @@ public static partial class HuntViews
 		projectile.travellingDurationTime = 1.5f;
 		projectile.distanceFromTarget = 1f;
 		projectile.isTint = isTint;
+		projectile.onExplodeSfx = AudioManager.AudioID.SFX_waterShield;
 		return projectile.gameObject;
 	}
 

@@ -288,7 +288,7 @@ public static class PopupViews
 		Button("CancelButton", popup.transform, popup.OnCancelButton, "ui_quit_minigame_cancel", 200);
 	}
 
-	// The slide's root carries the scene's name, which it unloads; its own animator events end the transitions.
+	// The slide unloads the scene of its sceneName; its own animator events end the transitions.
 	static void BuildTutorialSlide(int slide, string nextSceneName)
 	{
 		string sceneName = "TutorialSlide" + slide + "Popup";
